@@ -289,7 +289,7 @@ namespace PelreNix.Core
 
 		public override string GetChannelName()
 		{
-			string result = "";
+			string result = null;
 			if (result == null)
 			{
 				result = CallAction_Retstr(126, "");
@@ -327,6 +327,7 @@ namespace PelreNix.Core
 				clearAllNotifi ? "1" : "0",
 				soundFileName
 			});
+			CallAction_Void(50, param);
 		}
 
         public override bool IsGetFreeRewardVideoReady(bool removeGetFreeByAdsRemoved = true, string getFreeLockKey = "")

@@ -116,7 +116,7 @@ namespace PelreNix.Core
 
 		public override void ShowBanner(string adsId, char adSize, int x, int y)
 		{
-			if (!this.s_started)
+			if (!bv)
 			{
                 Debug.LogError("WJUtils not started, quiting!");
 				Application.Quit();

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BallPitBall : MonoBehaviour
+{
+    public int index;
+}
