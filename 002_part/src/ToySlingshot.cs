@@ -46,6 +46,7 @@ public class ToySlingshot : ToyBase
 		animalGameObject.transform.SetParent(World.instance.gameParent, worldPositionStays: true);
 		animalGameObject.transform.eulerAngles = new Vector3(0f, 0f, 0f);
 		animal.SetState(AnimalState.MidAir);
+		animal.enabled = true;
 		animal.coolDownTimer.StartTimer(base.gameObject);
 		animalGameObject.GetComponent<SphereCollider>().enabled = true;
 		Rigidbody component = animalGameObject.GetComponent<Rigidbody>();
