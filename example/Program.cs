@@ -25,8 +25,10 @@ public static class Room
     {
         Host.Load(() =>
         {
+            // Input runs first each frame, as the project's script order would have it.
+            InputManager input = Make("Input", null).AddComponent<InputManager>();
             camera = Make("Main Camera", null, 0f, 0f, -10f).AddComponent<Camera>();
-            CameraMovement camMov = camera.gameObject.AddComponent<CameraMovement>();
+            input.camMov = camera.gameObject.AddComponent<CameraMovement>();
             Transform game = Make("Game", null).transform;
             curves = Make("Curves", null);
             curves.AddComponent<AnimationCurvesPrefab>();
@@ -51,7 +53,6 @@ public static class Room
                 clips.Add(new AudioClip { name = s.ToString() });
             }
             sound.clips = clips.ToArray();
-            Make("Input", null).AddComponent<InputManager>().camMov = camMov;
 
             world = Make("World", null).AddComponent<World>();
             world.gameCamera = camera;
@@ -196,13 +197,15 @@ public static class Program
     {
         foreach (BaseAnimalBehaviour a in Room.animals)
         {
-            string s = a.State + (a.animalBedState == AnimalBedState.Empty ? "" : ", bed " + a.animalBedState) + (a.isSleeping ? ", asleep" : "");
+            string s = a.State + (a.animalBedState == AnimalBedState.Empty ? "" : ", bed " + a.animalBedState) + (a.isSleeping && a.animalBedState == AnimalBedState.Equipped ? ", asleep" : "");
             Report(a.name, s, a.name + ": " + s);
             float z = a.transform.eulerAngles.z;
             bool flipping = z > 5f && z < 355f;
             Report(a.name + "flip", flipping.ToString(), flipping ? a.name + " flips in the air" : a.name + " is upright");
         }
         Report("trampoline", Room.trampoline.state.ToString(), "Trampoline: " + Room.trampoline.state);
+        int flying = UnityEngine.Object.FindObjectsOfType<Coin>().Length;
+        Report("flying", flying.ToString(), flying + " coin(s) flying to the bar");
         Report("coins", Room.coinsBar.value.ToString(), "Coins bar shows " + Room.coinsBar.value + " (saved: " + SavedData.GetInt("Coins") + ")");
         Timer timer = Room.bed.timers[0];
         string left = timer.gameObject.activeSelf ? timer.text.text : "";
@@ -226,7 +229,7 @@ public static class Program
         Room.Build();
         Host.Step();
         Watch();
-        Console.WriteLine("Trash in the room: " + Room.world.listTrash.list.Count);
+        Console.WriteLine("Platform bridge: " + TORVILOR.WJUtils.Instance.GetType().Name + "; trash in the room: " + Room.world.listTrash.list.Count);
         BaseAnimalBehaviour bunny = Room.animals[0];
         BaseAnimalBehaviour kitten = Room.animals[1];
         if (resumed)

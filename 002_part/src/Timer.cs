@@ -33,6 +33,7 @@ public class Timer : MonoBehaviour
         {
             SavedData.SetString(key, DateTime.Now.ToString());
         }
+        Update();
     }
 
     public void SetTime(TimeSpan duration, bool load, string key)

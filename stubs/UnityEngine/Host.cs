@@ -51,6 +51,7 @@ namespace UnityEngine
         /// build are in place when they run, as for a scene that Unity loads.</summary>
         public static void Load(Action build)
         {
+            List<Component> outer = pendingWake;
             pendingWake = new List<Component>();
             try
             {
@@ -59,7 +60,7 @@ namespace UnityEngine
             finally
             {
                 List<Component> wake = pendingWake;
-                pendingWake = null;
+                pendingWake = outer;
                 foreach (Component c in wake)
                 {
                     Wake(c);
