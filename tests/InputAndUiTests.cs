@@ -69,6 +69,25 @@ public class InputAndUiTests : EngineTest
     }
 
     [Fact]
+    public void ATouchOnAFreeBedPulsesItsHoverUntilTheTouchEnds()
+    {
+        Room.Build();
+        HoverFeedback hover = Room.bed.hoverFeedback;
+        Host.Touch(0, Room.ScreenPoint(Room.bed.transform.position), TouchPhase.Began);
+        Host.Step();
+        Host.Run(0.1f);
+        Assert.NotNull(hover.hoverTouch);
+        Assert.Equal(LerpState.Lerp, hover.lerpScale.lerpState);
+        Host.Touch(0, Room.ScreenPoint(Room.bed.transform.position), TouchPhase.Ended);
+        Host.Step();
+        Host.Step();
+        Assert.Null(hover.hoverTouch);
+        hover.canHover = false;
+        Room.Tap(Room.bed.transform.position);
+        Assert.Null(hover.hoverTouch);
+    }
+
+    [Fact]
     public void LerpColorFadesOutAndBackLerpCountTimesAndEndsOnStartColor()
     {
         LerpColor lerp = Make<LerpColor>(l =>

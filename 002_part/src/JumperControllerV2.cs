@@ -1,25 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A mini-game's controller; instance is set while one exists, and CoinsBar spawns coins on its
-/// canvas.
-/// </summary>
-public class JumperControllerV2 : MonoBehaviour
+public class JumperControllerV2 : MiniGameController<JumperControllerV2>
 {
-    public static JumperControllerV2 instance;
-    public GameObject canvas;
     public GameObject prefabFXCoin;
-
-    void Awake()
-    {
-        instance = this;
-    }
-
-    void OnDestroy()
-    {
-        if (instance == this)
-        {
-            instance = null;
-        }
-    }
 }

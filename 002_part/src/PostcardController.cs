@@ -1,15 +1,8 @@
 using UnityEngine;
 
-/// <summary>
-/// A mini-game's controller; instance is set while one exists, and CoinsBar spawns coins on its
-/// canvas.
-/// </summary>
-public class PostcardController : MonoBehaviour
+public class PostcardController : MiniGameController<PostcardController>
 {
-    public static PostcardController instance;
-    public GameObject canvas;
     public GameObject prefabCoin;
-
     public ShopItem[] hats;
 
     /// <summary>
@@ -18,18 +11,5 @@ public class PostcardController : MonoBehaviour
     public void InitHats()
     {
         ShopController.Refresh(hats);
-    }
-
-    void Awake()
-    {
-        instance = this;
-    }
-
-    void OnDestroy()
-    {
-        if (instance == this)
-        {
-            instance = null;
-        }
     }
 }
