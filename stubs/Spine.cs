@@ -25,7 +25,6 @@ namespace Spine
     public class AnimationState
     {
         Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
-        public float TimeScale = 1f;
         public event TrackEntryDelegate Complete;
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
@@ -78,7 +77,7 @@ namespace Spine
             foreach (TrackEntry e in new List<TrackEntry>(tracks.Values))
             {
                 float before = e.TrackTime;
-                e.TrackTime += delta * e.TimeScale * TimeScale;
+                e.TrackTime += delta * e.TimeScale;
                 if (e.Duration <= 0f || e.TrackTime < 0f)
                 {
                     continue;

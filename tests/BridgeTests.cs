@@ -79,13 +79,15 @@ public class BridgeTests : EngineTest
     [Fact]
     public void APurchaseIsAnsweredUnpaidThroughItsCallback()
     {
-        Android();
+        LBLibraryAndroidUnity device = Android();
         List<string> replies = new List<string>();
         WJUtils.Instance.InAppPurchase(5, "coins_pack", (tag, value) => replies.Add(tag + ":" + value));
         Assert.Equal(new[] { "5:" + LBLibraryAndroidUnity.Unpaid }, replies);
-        WJUtils.Instance.s_iapDisabled = true;
+        device.SetPurchaseAnswer("1");
         WJUtils.Instance.InAppPurchase(6, "coins_pack", (tag, value) => replies.Add(tag + ":" + value));
-        Assert.Single(replies);
+        WJUtils.Instance.s_iapDisabled = true;
+        WJUtils.Instance.InAppPurchase(7, "coins_pack", (tag, value) => replies.Add(tag + ":" + value));
+        Assert.Equal(new[] { "5:0", "6:1" }, replies);
     }
 
     [Fact]

@@ -49,6 +49,9 @@ public class RideTests : EngineTest
         Room.Walk(Bunny, bed);
         Assert.Equal(AnimalState.InBed, Bunny.State);
         Until(() => Bunny.isSleeping);
+        Spine.AnimationState tracks = Bunny.baseAnimList.skeleton.AnimationState;
+        Assert.Equal("lay", tracks.GetCurrent(0).AnimationName);
+        Assert.Equal("eyesClose", tracks.GetCurrent(1).AnimationName);
         Assert.Equal(bed.animalPositions[0].position, Bunny.transform.position);
         Assert.False(bed.hoverFeedback.canHover);
         Assert.True(bed.timers[0].gameObject.activeSelf);
@@ -101,6 +104,8 @@ public class RideTests : EngineTest
         });
         Seat(Bunny, seat);
         Assert.Equal(-0.6f, Bunny.transform.GetChild(0).localPosition.y, 3);
+        Assert.True(Bunny.baseAnimList.skeleton.flipX);
+        Assert.Equal("swingDirectional", Bunny.baseAnimList.skeleton.AnimationState.GetCurrent(1).AnimationName);
         Host.Run(seat.timeInToy + 1f);
         Assert.Equal(ToyState.Equipped, seat.state);
         Room.Tap(seat.transform.position);
@@ -209,11 +214,13 @@ public class RideTests : EngineTest
         BaseAnimalBehaviour kitten = Room.animals[1];
         ToyTrampoline trampoline = Room.trampoline;
         Seat(kitten, trampoline);
+        Assert.True(Physics.GetIgnoreCollision(kitten.sphereCollider, trampoline.toyCollider));
         UnityEngine.Random.InitState(3);
         Room.Tap(trampoline.transform.position);
         Until(() => kitten.transform.eulerAngles.z > 170f && kitten.transform.eulerAngles.z < 190f, 2f);
         Until(() => kitten.transform.eulerAngles.z < 1f || kitten.transform.eulerAngles.z > 359f, 2f);
         WalksAgain(kitten, trampoline);
+        Assert.False(Physics.GetIgnoreCollision(kitten.sphereCollider, trampoline.toyCollider));
     }
 
     [Fact]
@@ -250,7 +257,7 @@ public class RideTests : EngineTest
     }
 
     [Fact]
-    public void ANormalTreadmillRideEndsAtItsTime()
+    public void ATreadmillRideEndsAtItsTimeAndATappedOneAtTheEndOfARunLoop()
     {
         ToyTreadmill treadmill = null;
         Room.Build(() =>
@@ -258,10 +265,19 @@ public class RideTests : EngineTest
             treadmill = Room.Toy<ToyTreadmill>("Treadmill", 0f, Game);
             AnimationListTreadmill list = treadmill.gameObject.AddComponent<AnimationListTreadmill>();
             list.skeleton = treadmill.gameObject.AddComponent<SkeletonAnimation>();
+            list.runs.names.Add("run1");
             list.idles.names.Add("idle");
         });
+        SkeletonAnimation.durations["run1"] = 2f;
         Seat(Bunny, treadmill);
         WalksAgain(Bunny, treadmill);
+        BaseAnimalBehaviour kitten = Room.animals[1];
+        Seat(kitten, treadmill);
+        Room.Tap(treadmill.transform.position);
+        Host.Run(treadmill.timeInToy + 0.1f);
+        Assert.Equal(ToyState.Equipped, treadmill.state);
+        WalksAgain(kitten, treadmill);
+        SkeletonAnimation.durations.Clear();
     }
 
     [Fact]

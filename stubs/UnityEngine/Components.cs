@@ -158,11 +158,6 @@ namespace UnityEngine
     {
         public bool isPlaying = true;
 
-        public void Play()
-        {
-            isPlaying = true;
-        }
-
         public void Stop()
         {
             isPlaying = false;
@@ -185,7 +180,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
     }
 
@@ -195,7 +189,6 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
@@ -218,16 +211,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             pixels = new Color[width * height];
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            pixels = (Color[])colors.Clone();
         }
 
         /// <summary>A real PNG: 8-bit RGBA, rows bottom-up as Unity stores them.</summary>
@@ -356,7 +339,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public bool interactable = true;
-        public float alpha = 1f;
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]

@@ -15,11 +15,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero
-        {
-            get { return new Vector2(0f, 0f); }
-        }
-
         public static float Distance(Vector2 a, Vector2 b)
         {
             float dx = a.x - b.x;

@@ -225,11 +225,6 @@ namespace UnityEngine
         {
             return go.GetComponentInParent<T>();
         }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            go.SendMessage(methodName, value);
-        }
     }
 
     public class Behaviour : Component
@@ -270,11 +265,6 @@ namespace UnityEngine
         {
             return Host.StartCoroutine(this, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this);
-        }
     }
 
     public class YieldInstruction
@@ -304,10 +294,6 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         internal bool activeSelf_ = true;
         Transform _transform;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
