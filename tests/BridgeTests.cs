@@ -219,6 +219,7 @@ public class BridgeTests : EngineTest
         WJUtils.Instance.ShowMessageBoxYesNo("t|m", 1, (tag, value) => replies.Add(tag + ":" + value));
         GameObject wj = GameObject.Find("WJUtils");
         wj.SendMessage("Native_Callback", "garbage");
+        wj.SendMessage("Native_Callback", "x#y#3");
         wj.SendMessage("Native_Callback", "7#a#b#3");
         wj.SendMessage("Native_Callback", "8#again#3");
         Assert.Equal(new[] { "7:a#b" }, replies);

@@ -163,12 +163,12 @@ namespace PelreNix.Core
         {
             int first = message.IndexOf(ACTION_MESSAGE_SEPARATOR);
             int last = message.LastIndexOf(ACTION_MESSAGE_SEPARATOR);
-            if (first < 0 || last == first)
+            int tag;
+            if (first < 0 || last == first || !int.TryParse(message.Substring(0, first), out tag))
             {
                 Debug.LogError("Native_Callback: malformed message " + message);
                 return;
             }
-            int tag = int.Parse(message.Substring(0, first));
             string value = message.Substring(first + ACTION_MESSAGE_SEPARATOR.Length, last - first - ACTION_MESSAGE_SEPARATOR.Length);
             Action<int, string> callback = bw;
             bw = null;
