@@ -238,6 +238,7 @@ public class RideTests : EngineTest
             treadmill.smoke.gameObject.AddComponent<DestroyTimer>();
         });
         Seat(Bunny, treadmill);
+        int parts = treadmill.transform.childCount;
         Room.Tap(treadmill.transform.position);
         Room.Tap(treadmill.transform.position);
         Assert.Equal(EquipType.Force, treadmill.equipType);
@@ -246,14 +247,15 @@ public class RideTests : EngineTest
         {
             Room.Tap(treadmill.transform.position);
         }
-        Assert.NotNull(treadmill.GetComponentInChildrenOf<ParticleSystem>());
+        Assert.Equal(parts + 1, treadmill.transform.childCount);
         Room.Tap(treadmill.transform.position);
         Assert.Equal(ToyState.Removed, treadmill.state);
         Assert.True(new Vector3(-9f, 6.6f, -2.4f) == Bunny.rb.velocity);
         Host.Run(0.7f);
         Assert.Equal(AnimalState.Dizzy, Bunny.State);
         Host.Run(1.1f);
-        Assert.Null(treadmill.GetComponentInChildrenOf<ParticleSystem>());
+        // The flung animal has left the treadmill and the smoke is gone.
+        Assert.Equal(parts - 1, treadmill.transform.childCount);
     }
 
     [Fact]
@@ -363,21 +365,5 @@ public class RideTests : EngineTest
         Host.Trigger("OnTriggerEnter", detector, Room.animals[1].sphereCollider);
         Assert.Same(Room.animals[1], Room.trampoline.animal);
         Assert.True(Room.bed.IsSeatEmpty(0));
-    }
-}
-
-static class ChildSearch
-{
-    public static T GetComponentInChildrenOf<T>(this Component parent) where T : Component
-    {
-        foreach (Transform child in parent.transform)
-        {
-            T found = child.GetComponent<T>();
-            if (found != null)
-            {
-                return found;
-            }
-        }
-        return null;
     }
 }
