@@ -223,8 +223,8 @@ public class RideTests : EngineTest
         Assert.False(Physics.GetIgnoreCollision(kitten.sphereCollider, trampoline.toyCollider));
     }
 
-    [Fact]
-    public void TreadmillTapsSpeedItUpAndOnePastTheTopFlingsTheAnimalDizzy()
+    /// <summary>The room with a treadmill whose skeleton has these run animations and one idle.</summary>
+    static ToyTreadmill Treadmill(params string[] runs)
     {
         ToyTreadmill treadmill = null;
         Room.Build(() =>
@@ -232,11 +232,18 @@ public class RideTests : EngineTest
             treadmill = Room.Toy<ToyTreadmill>("Treadmill", 0f, Game);
             AnimationListTreadmill list = treadmill.gameObject.AddComponent<AnimationListTreadmill>();
             list.skeleton = treadmill.gameObject.AddComponent<SkeletonAnimation>();
-            list.runs.names.AddRange(new[] { "run1", "run2", "run3", "run4", "run5", "run6" });
+            list.runs.names.AddRange(runs);
             list.idles.names.Add("idle");
             treadmill.smoke = Host.NewPrefab("Smoke").AddComponent<ParticleSystem>();
             treadmill.smoke.gameObject.AddComponent<DestroyTimer>();
         });
+        return treadmill;
+    }
+
+    [Fact]
+    public void TreadmillTapsSpeedItUpAndOnePastTheTopFlingsTheAnimalDizzy()
+    {
+        ToyTreadmill treadmill = Treadmill("run1", "run2", "run3", "run4", "run5", "run6");
         Seat(Bunny, treadmill);
         int parts = treadmill.transform.childCount;
         Room.Tap(treadmill.transform.position);
@@ -261,15 +268,7 @@ public class RideTests : EngineTest
     [Fact]
     public void ATreadmillRideEndsAtItsTimeAndATappedOneAtTheEndOfARunLoop()
     {
-        ToyTreadmill treadmill = null;
-        Room.Build(() =>
-        {
-            treadmill = Room.Toy<ToyTreadmill>("Treadmill", 0f, Game);
-            AnimationListTreadmill list = treadmill.gameObject.AddComponent<AnimationListTreadmill>();
-            list.skeleton = treadmill.gameObject.AddComponent<SkeletonAnimation>();
-            list.runs.names.Add("run1");
-            list.idles.names.Add("idle");
-        });
+        ToyTreadmill treadmill = Treadmill("run1");
         SkeletonAnimation.durations["run1"] = 2f;
         Seat(Bunny, treadmill);
         WalksAgain(Bunny, treadmill);

@@ -38,7 +38,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         LinuxEditor,
-        WindowsEditor,
         Android,
         IPhonePlayer,
         WebGLPlayer
