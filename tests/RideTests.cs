@@ -70,22 +70,37 @@ public class RideTests : EngineTest
         Assert.Equal(AnimalState.InBed, Bunny.State);
     }
 
-    [Fact]
-    public void ASleepingSeatIsRestoredAfterARestart()
+    /// <summary>Gives the room's bed a second seat, with its own timer and position.</summary>
+    static void TwoSeatBed()
     {
-        Room.Build();
+        BedBehaviour bed = Room.bed;
+        bed.timers = new[] { bed.timers[0], Room.Make("Timer1", bed.transform, 1f, 1.5f).AddComponent<Timer>() };
+        bed.animalPositions = new[] { bed.animalPositions[0], Room.Make("Seat1", bed.transform, 1f, 0.2f).transform };
+        bed.animals = new BaseAnimalBehaviour[2];
+    }
+
+    [Fact]
+    public void ASleepingSeatIsRestoredIntoItsOwnSeatAfterARestart()
+    {
+        Room.Build(TwoSeatBed);
         Host.Step();
+        Room.Walk(Bunny, Room.bed);
+        Host.Run(3f);
         Room.Walk(Room.animals[1], Room.bed);
-        Until(() => Room.animals[1].isSleeping);
+        Until(() => Bunny.State == AnimalState.Walking);
+        Assert.True(Room.animals[1].isSleeping);
         Host.Restart();
-        Room.Build();
+        Room.Build(TwoSeatBed);
         Host.Step();
         BaseAnimalBehaviour kitten = Room.animals[1];
-        Assert.Same(kitten, Room.bed.animals[0]);
-        Assert.Equal(Room.bed.animalPositions[0].position, kitten.transform.position);
-        Host.Step();
+        Assert.True(Room.bed.IsSeatEmpty(0));
+        Assert.Same(kitten, Room.bed.animals[1]);
+        Assert.Equal(Room.bed.animalPositions[1].position, kitten.transform.position);
+        Host.Run(5f);
         Assert.True(kitten.isSleeping);
         Until(() => kitten.State == AnimalState.Walking, 15f);
+        Assert.True(Room.bed.IsSeatEmpty(1));
+        Assert.Equal(0, SavedData.GetInt("BedSeat1Active0"));
     }
 
     [Fact]

@@ -51,24 +51,17 @@ public class BedBehaviour : MonoBehaviour, ITouchable
                     BaseAnimalBehaviour animal = World.instance.FindAnimalByID(SavedData.GetInt("BedSeat" + i + "Animal" + bedType, -1));
                     if (animal != null)
                     {
-                        // The restored animal takes the first empty seat, which need not be seat
-                        // i.
-                        for (int j = 0; j < timers.Length; j++)
-                        {
-                            if (IsSeatEmpty(j))
-                            {
-                                animal.InitBedSeatData(j, true, false);
-                                // Passing true starts Equipping_Load, which Update does not
-                                // animate, so the lines below pose and place the animal directly.
-                                BeginEquip(animal, true);
-                                animal.PlayAnimation(Animations.Lay, true, Direction.Neutral, false, false);
-                                animal.PlayAnimation(Animations.EyesClose, false, Direction.Neutral, false, false);
-                                sleepingSources.Add(SoundController.instance.PlayLoopSound(Sounds.AnimalSleeping, true, animal.transform.position.x));
-                                animal.jumpTime = 1;
-                                animal.transform.position = animalPositions[animal.bedSeat].position;
-                                break;
-                            }
-                        }
+                        // The restored animal goes back to its own seat i, whose timer and keys
+                        // were restored above.
+                        animal.InitBedSeatData(i, true, false);
+                        // Passing true starts Equipping_Load, which Update does not
+                        // animate, so the lines below pose and place the animal directly.
+                        BeginEquip(animal, true);
+                        animal.PlayAnimation(Animations.Lay, true, Direction.Neutral, false, false);
+                        animal.PlayAnimation(Animations.EyesClose, false, Direction.Neutral, false, false);
+                        sleepingSources.Add(SoundController.instance.PlayLoopSound(Sounds.AnimalSleeping, true, animal.transform.position.x));
+                        animal.jumpTime = 1;
+                        animal.transform.position = animalPositions[animal.bedSeat].position;
                     }
                 }
             }
