@@ -201,6 +201,8 @@ public class RideTests : EngineTest
         Bunny.transform.position = new Vector3(4f, World.GetYFromZ(0f), 0f);
         Host.Step();
         Assert.Equal(AnimalState.Walking, Bunny.State);
+        Room.Walk(Bunny, Room.bed);
+        Assert.Equal(AnimalState.InBed, Bunny.State);
     }
 
     [Fact]

@@ -49,6 +49,7 @@ public class ToySlingshot : ToyBase
 		animal.enabled = true;
 		animal.coolDownTimer.StartTimer(base.gameObject);
 		animalGameObject.GetComponent<SphereCollider>().enabled = true;
+		animal.sphereCollider.isTrigger = false;
 		Rigidbody component = animalGameObject.GetComponent<Rigidbody>();
 		component.useGravity = true;
 		component.isKinematic = false;
