@@ -275,11 +275,17 @@ public class RideTests : EngineTest
         Room.Tap(treadmill.transform.position);
         Assert.Equal(ToyState.Removed, treadmill.state);
         Assert.True(new Vector3(-9f, 6.6f, -2.4f) == Bunny.rb.velocity);
+        // The treadmill is free again at once: the next animal gets on.
+        BaseAnimalBehaviour kitten = Room.animals[1];
+        Room.Walk(kitten, treadmill);
+        Assert.Same(kitten, treadmill.animal);
         Host.Run(0.7f);
         Assert.Equal(AnimalState.Dizzy, Bunny.State);
+        Assert.Equal(AnimalState.InToy, kitten.State);
         Host.Run(1.1f);
-        // The flung animal has left the treadmill and the smoke is gone.
-        Assert.Equal(parts - 1, treadmill.transform.childCount);
+        // The flung animal has left the treadmill, the kitten rides it and the smoke is gone.
+        Assert.Same(Game, Bunny.transform.parent);
+        Assert.Equal(parts, treadmill.transform.childCount);
     }
 
     [Fact]

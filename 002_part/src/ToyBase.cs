@@ -56,7 +56,7 @@ public class ToyBase : MonoBehaviour, ITouchable
     public void OnTriggerEnter(Collider other)
     {
         BaseAnimalBehaviour a = other.GetComponent<BaseAnimalBehaviour>();
-        if (a == null || animal != null || state != ToyState.Removed)
+        if (a == null || state != ToyState.Removed)
         {
             return;
         }

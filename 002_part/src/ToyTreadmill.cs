@@ -196,13 +196,15 @@ public class ToyTreadmill : ToyBase
 		}
 		SoundController.instance.PlaySound(Sounds.TreadmillBreakdown, 1f, loop: true, base.transform.position.x);
 		SoundController.instance.StopLoopSound(Sounds.TreadmillRun);
-		// After 0.6 s the emotion track is cleared and the animal is set upright and dizzy.
+		// After 0.6 s the emotion track is cleared and the animal is set upright and dizzy. The
+		// treadmill is free at once, so the delay keeps the flung animal, not the next rider.
+		BaseAnimalBehaviour flung = animal;
 		StartCoroutine(DelayAction(0.6f, delegate
 		{
-			animal.animController.ResetTrack(animal.baseAnimList.TrackEmotion);
-			animal.DisableRotation();
-			animal.transform.rotation = Quaternion.identity;
-			animal.SetState(AnimalState.Dizzy);
+			flung.animController.ResetTrack(flung.baseAnimList.TrackEmotion);
+			flung.DisableRotation();
+			flung.transform.rotation = Quaternion.identity;
+			flung.SetState(AnimalState.Dizzy);
 		}));
 	}
 
