@@ -68,22 +68,39 @@ public class GameServiceTests : EngineTest
         Assert.Equal(0, sequence.canvas.transform.childCount);
     }
 
-    [Fact]
-    public void ThePostcardAddsItsOwnCoinAndRefreshesItsHats()
+    /// <summary>A mini-game scene: the room's coins bar, UI and sounds with no World, and the game's controller.</summary>
+    static T MiniGame<T>() where T : MiniGameController<T>
     {
-        PostcardController postcard = null;
+        T game = null;
         Room.Build(() =>
         {
-            postcard = Room.Make("Postcard", null).AddComponent<PostcardController>();
-            postcard.canvas = Room.Make("PostcardCanvas", null);
-            postcard.prefabCoin = Room.world.prefabCoin;
-            postcard.hats = new[] { new ShopItem { price = 8, canvasGroup = Room.Make("Hat", null).AddComponent<CanvasGroup>() } };
+            Room.world.gameObject.SetActive(false);
+            game = Room.Make(typeof(T).Name, null).AddComponent<T>();
+            game.canvas = Room.Make("GameCanvas", null);
         });
         Host.Step();
+        return game;
+    }
+
+    [Fact]
+    public void AMiniGameAddsItsCoinsToTheSavedBalanceAndThePostcardRefreshesItsHats()
+    {
+        SavedData.SetInt("Coins", 28);
+        MiniGame<BasketballGameController>().prefabCoin = Room.world.prefabCoin;
+        Assert.Equal("28", Room.coinsBar.text.text);
         Room.coinsBar.AddCoins(5, Vector3.zero);
         Host.Run(0.6f);
-        Assert.Equal(10, Room.coinsBar.value);
-        Assert.True(postcard.hats[0].canvasGroup.interactable);
+        Assert.Equal(33, SavedData.GetInt("Coins"));
+        Host.Restart();
+        PostcardController postcard = MiniGame<PostcardController>();
+        postcard.prefabCoin = Room.world.prefabCoin;
+        CanvasGroup hat = Room.Make("Hat", null).AddComponent<CanvasGroup>();
+        hat.interactable = false;
+        postcard.hats = new[] { new ShopItem { price = 38, canvasGroup = hat } };
+        Room.coinsBar.AddCoins(5, Vector3.zero);
+        Host.Run(0.6f);
+        Assert.Equal(38, Room.coinsBar.value);
+        Assert.True(hat.interactable);
     }
 
     [Fact]
@@ -107,14 +124,14 @@ public class GameServiceTests : EngineTest
     [Fact]
     public void TheCoinsBarShowsWhetherAdsAreRemoved()
     {
-        Room.Build();
+        PlayerPrefs.SetInt("AdsRemoved", 1);
+        Room.Build(() => Room.coinsBar.noAdsSprite = new Sprite());
+        Host.Step();
         CoinsBar bar = Room.coinsBar;
-        bar.noAdsSprite = new Sprite();
-        bar.adsSprite = new Sprite();
-        bar.SetCoinbar(true);
         Assert.Same(bar.noAdsSprite, bar.image.sprite);
         Assert.False(bar.GetComponent<UIAnimatedButton>().enabled);
         Assert.False(bar.GetComponent<Button>().enabled);
+        bar.adsSprite = new Sprite();
         bar.SetCoinbar(false);
         Assert.Same(bar.adsSprite, bar.image.sprite);
         Assert.True(bar.GetComponent<Button>().enabled);

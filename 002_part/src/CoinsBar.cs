@@ -34,6 +34,10 @@ public class CoinsBar : MonoBehaviour
     void Start()
     {
         coins = new List<Coin>();
+        // Every scene with a bar starts from the saved balance and the bar that fits the ads.
+        value = SavedData.GetInt("Coins");
+        text.text = value.ToString();
+        SetCoinbar(Common.IsAdsRemoved());
 
         Vector2 adsRealSize = Common.GetAdsRealSize();
         CanvasScaler canvasScaler = gameObject.GetComponentInParent<CanvasScaler>();

@@ -60,8 +60,6 @@ public class World : MonoBehaviour
     void Start()
     {
         WJUtils.Instance.Start(Application.identifier, signature);
-        coinsBar.value = SavedData.GetInt("Coins");
-        coinsBar.text.text = coinsBar.value.ToString();
         if (trophies != null)
         {
             trophies.InitTrophies();
