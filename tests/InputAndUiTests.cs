@@ -49,9 +49,14 @@ public class InputAndUiTests : EngineTest
     }
 
     [Fact]
-    public void ADragOverEmptyFloorPansTheCameraOppositeToTheFingerWithinTheRoom()
+    public void ADragOverTheBackgroundPansTheCameraOppositeToTheFingerWithinTheRoom()
     {
-        Room.Build();
+        Room.Build(() =>
+        {
+            GameObject background = Room.Make("Background", Room.world.gameParent, 0f, 0f, 5f);
+            background.AddComponent<BoxCollider2D>().size = new Vector2(40f, 20f);
+            background.AddComponent<TriggerCameraMovement>();
+        });
         Host.Step();
         Vector2 from = new Vector2(640f, 100f);
         Host.Touch(0, from, TouchPhase.Began);
@@ -66,6 +71,10 @@ public class InputAndUiTests : EngineTest
         Host.Touch(0, from - new Vector2(600f, 0f), TouchPhase.Ended);
         Host.Step();
         Assert.False(Room.camera.GetComponent<CameraMovement>().dragging);
+        Host.Touch(0, Room.ScreenPoint(Room.bed.transform.position), TouchPhase.Began);
+        Host.Step();
+        Assert.False(Room.camera.GetComponent<CameraMovement>().dragging);
+        Assert.NotNull(Room.bed.hoverFeedback.hoverTouch);
     }
 
     [Fact]

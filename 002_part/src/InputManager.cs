@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Hands each touch that begins over an enabled 2D collider to that object's touchables, and one
-/// that begins over nothing to the camera drag.
+/// that begins over nothing, or over a collider marked with TriggerCameraMovement, to the camera drag.
 /// </summary>
 public class InputManager : MonoBehaviour
 {
@@ -47,7 +47,7 @@ public class InputManager : MonoBehaviour
     private void Dispatch(TutoTouch tuto)
     {
         Collider2D hit = Physics2D.OverlapPoint(new Vector2(tuto.pos.x, tuto.pos.y));
-        if (hit == null)
+        if (hit == null || hit.GetComponent<TriggerCameraMovement>() != null)
         {
             camMov.BeginDragging(tuto);
             return;
