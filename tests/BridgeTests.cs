@@ -71,6 +71,7 @@ public class BridgeTests : EngineTest
         LBLibraryAndroidUnity device = Android();
         WJUtils.Instance.Start(Application.identifier, "", false);
         WJUtils.Instance.ShowBanner("abc", '1', 10, 20);
+        Assert.True(Common.IsAdsReallyVisible());
         WJUtils.Instance.ScheduleLocalNotification("Hi", 60f, true);
         Assert.Equal(new[] { "1,10,20,0,0,abc,0,0" }, Sent(device, 12));
         Assert.Equal(new[] { "Hi|60|1|notifi.mp3" }, Sent(device, 50));

@@ -213,6 +213,7 @@ namespace PelreNix.Core
 				Application.Quit();
 				return;
 			}
+			s_adIsVisible = true;
 			// Eight comma-separated fields: size, x, y, 0, 0, adsId, 0, 0. For example '1', 10,
 			// 20, "abc" gives "1,10,20,0,0,abc,0,0". A comma inside adsId would shift the later
 			// fields.
