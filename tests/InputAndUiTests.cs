@@ -140,18 +140,18 @@ public class InputAndUiTests : EngineTest
     }
 
     [Fact]
-    public void LerpCustomScaleSnapsToItsStartAndSettlesOnItsEnd()
+    public void LerpCustomScaleSnapsToItsStartAndEndsOnItsEndWithAnAxisLeftUnchanged()
     {
         LerpScale lerp = Make<LerpScale>(l =>
         {
             l.lerpState = LerpState.CustomScale;
-            l.customStartScale = new Vector3(0.5f, 0.5f, 0.5f);
-            l.customEndScale = new Vector3(2f, 2f, 2f);
+            l.customStartScale = new Vector3(0.5f, 0.5f, 1f);
+            l.customEndScale = new Vector3(2f, 2f, 1f);
             l.customSpeed = 0.1f;
         });
         Assert.Equal(0.5f, lerp.transform.localScale.x);
         Until(() => lerp.lerpState == LerpState.Neutral, 5f);
-        Assert.Equal(2f, lerp.transform.localScale.x, 3);
+        Assert.True(new Vector3(2f, 2f, 1f) == lerp.transform.localScale);
     }
 
     [Fact]

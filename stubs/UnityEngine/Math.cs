@@ -129,12 +129,32 @@ namespace UnityEngine
             return current + d / m * maxDistanceDelta;
         }
 
+        // A critically damped spring that reaches target in about smoothTime. The vector is damped
+        // as one and never overshoots: a step that would carry it past the target (across the plane
+        // through the target square to the step) stops on the target.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            return new Vector3(
-                Mathf.SmoothDamp(current.x, target.x, ref currentVelocity.x, smoothTime),
-                Mathf.SmoothDamp(current.y, target.y, ref currentVelocity.y, smoothTime),
-                Mathf.SmoothDamp(current.z, target.z, ref currentVelocity.z, smoothTime));
+            smoothTime = Math.Max(0.0001f, smoothTime);
+            float dt = Time.deltaTime;
+            float omega = 2f / smoothTime;
+            float k = omega * dt;
+            float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
+            Vector3 change = current - target;
+            Vector3 temp = (currentVelocity + change * omega) * dt;
+            currentVelocity = (currentVelocity - temp * omega) * decay;
+            Vector3 output = target + (change + temp) * decay;
+            Vector3 step = output - current;
+            if (Dot(target - current, step) > 0f && Dot(output - target, step) > 0f)
+            {
+                currentVelocity = zero;
+                return target;
+            }
+            return output;
+        }
+
+        static float Dot(Vector3 a, Vector3 b)
+        {
+            return a.x * b.x + a.y * b.y + a.z * b.z;
         }
 
         public override string ToString()
@@ -341,23 +361,12 @@ namespace UnityEngine
             return length - Math.Abs(m - length);
         }
 
-        // A critically damped spring that reaches target in about smoothTime.
+        // Vector3.SmoothDamp on one axis.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float dt = Time.deltaTime;
-            float omega = 2f / smoothTime;
-            float k = omega * dt;
-            float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            float change = current - target;
-            float temp = (currentVelocity + omega * change) * dt;
-            currentVelocity = (currentVelocity - omega * temp) * decay;
-            float output = target + (change + temp) * decay;
-            if ((target - current > 0f) == (output > target))
-            {
-                output = target;
-                currentVelocity = dt > 0f ? (output - target) / dt : 0f;
-            }
+            Vector3 velocity = new Vector3(currentVelocity, 0f, 0f);
+            float output = Vector3.SmoothDamp(new Vector3(current, 0f, 0f), new Vector3(target, 0f, 0f), ref velocity, smoothTime).x;
+            currentVelocity = velocity.x;
             return output;
         }
 
