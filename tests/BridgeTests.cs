@@ -101,6 +101,11 @@ public class BridgeTests : EngineTest
         Assert.Null(reply);
         device.PressButton("N");
         Assert.Equal("9:N", reply);
+        // A plain message box shown meanwhile leaves the pending answer to its box.
+        WJUtils.Instance.ShowMessageBoxYesNo("Quit?|Are you sure?", 10, (tag, value) => reply = tag + ":" + value);
+        WJUtils.Instance.ShowMessageBox("Saved|In the album");
+        device.PressButton("Y");
+        Assert.Equal("10:Y", reply);
     }
 
     [Fact]

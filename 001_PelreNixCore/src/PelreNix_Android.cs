@@ -135,9 +135,12 @@ namespace PelreNix.Core
 
         public override void CallAction_Void_Callback(int actiontype, int callbackTag, string param = "", Action<int, string> callbackDelegate = null)
 		{
-			// Only the latest delegate is kept. A new call replaces an earlier one whose reply may
-			// still be pending.
-			bw = callbackDelegate;
+			// Only the latest delegate is kept. A new call with a delegate replaces an earlier one
+			// whose reply may still be pending; a call without one leaves it pending.
+			if (callbackDelegate != null)
+			{
+				bw = callbackDelegate;
+			}
             AndroidJavaClass andClass = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity");
             andClass.CallStatic("android_callaction_void_callback", actiontype, callbackTag, param);
 		}
@@ -170,8 +173,7 @@ namespace PelreNix.Core
 
         public override void ShowMessageBox(string titleAndMessage)
 		{
-			// Tag -1 with a null delegate expects no reply, and it also clears any pending
-			// delegate.
+			// Tag -1 with a null delegate expects no reply, and any pending delegate stays.
 			CallAction_Void_Callback(7, -1, titleAndMessage, null);
 		}
 

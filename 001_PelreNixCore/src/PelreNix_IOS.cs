@@ -60,8 +60,12 @@ namespace PelreNix.Core
         
 		public override void CallAction_Void_Callback(int actiontype, int callbackTag, string param = "", Action<int, string> callbackDelegate = null)
 		{
-			// Only the latest delegate is kept; it is never invoked here.
-			bw = callbackDelegate;
+			// Only the latest delegate is kept, and a call without one leaves it pending; it is never
+			// invoked here.
+			if (callbackDelegate != null)
+			{
+				bw = callbackDelegate;
+			}
 		}
         
 		public override string CallAction_Retstr(int actiontype, string param = "")
