@@ -174,6 +174,10 @@ public class BridgeTests : EngineTest
         Assert.Equal("Android 14", bridge.GetDeviceOSFullname());
         Assert.Equal(new Vector2(640f, 100f), bridge.GetBannerRealSize('1'));
         Assert.Equal(GDPRConsentStatus.HAS_USER_CONSENT, bridge.GetGDPRAdsConsent());
+        // The shown iOS bridge answers "unknown": no consent was given.
+        Host.Restart();
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        Assert.Equal(GDPRConsentStatus.NO_USER_CONSENT, WJUtils.Instance.GetGDPRAdsConsent());
     }
 
     [Fact]

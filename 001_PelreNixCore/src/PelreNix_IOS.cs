@@ -291,13 +291,13 @@ namespace PelreNix.Core
 		public override GDPRConsentStatus GetGDPRAdsConsent()
 		{
 			string text = CallAction_Retstr(138, "");
-			// "00" or "01" means not initialized and "10" means no consent. Anything else,
-			// including "unknown", counts as consent.
+			// "00" or "01" means not initialized and "11" means consent. Anything else, including
+			// "10" and "unknown", counts as no consent.
 			if (text.Equals("00") || text.Equals("01"))
 			{
 				return GDPRConsentStatus.SDK_NOT_INITIALIZED;
 			}
-			if (text.Equals("10"))
+			if (!text.Equals("11"))
 			{
 				return GDPRConsentStatus.NO_USER_CONSENT;
 			}
