@@ -130,7 +130,8 @@ namespace PelreNix.Core
 
         public override void CallAction_Void(int actiontype, string param = "")
 		{
-            new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity").CallStatic("android_callaction_void", actiontype, param);
+            using AndroidJavaClass andClass = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity");
+            andClass.CallStatic("android_callaction_void", actiontype, param);
 		}
 
         public override void CallAction_Void_Callback(int actiontype, int callbackTag, string param = "", Action<int, string> callbackDelegate = null)
@@ -141,13 +142,14 @@ namespace PelreNix.Core
 			{
 				bw = callbackDelegate;
 			}
-            AndroidJavaClass andClass = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity");
+            using AndroidJavaClass andClass = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity");
             andClass.CallStatic("android_callaction_void_callback", actiontype, callbackTag, param);
 		}
 
         public override string CallAction_Retstr(int actiontype, string param = "")
 		{
-			string text = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity").CallStatic<string>("android_callaction_retstring", new object[]
+			using AndroidJavaClass andClass = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity");
+			string text = andClass.CallStatic<string>("android_callaction_retstring", new object[]
 			{
 				actiontype,
 				param

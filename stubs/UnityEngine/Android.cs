@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         static Dictionary<string, object> classes = new Dictionary<string, object>();
         protected string className;
@@ -25,6 +25,11 @@ namespace UnityEngine
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
             return (ReturnType)Call(methodName, args);
+        }
+
+        /// <summary>Unity releases the Java reference here; the stand-in holds none.</summary>
+        public void Dispose()
+        {
         }
 
         object Call(string methodName, object[] args)
