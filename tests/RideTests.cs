@@ -38,6 +38,12 @@ public class RideTests : EngineTest
         Assert.False(animal.CanUseObject(toy.gameObject));
     }
 
+    /// <summary>No sound plays on in a loop: each toy's one-off sounds end by themselves.</summary>
+    static void NoSoundLoops()
+    {
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), s => s.loop);
+    }
+
     [Fact]
     public void AnAnimalNapsInTheBedAndLeavesWhenItsTimerEnds()
     {
@@ -198,6 +204,7 @@ public class RideTests : EngineTest
         Assert.Equal(AnimalState.MidAir, Bunny.State);
         Assert.True(Bunny.rb.velocity.x > 0f && Bunny.rb.velocity.y > 0f);
         Assert.Equal(ToyState.Removed, sling.state);
+        NoSoundLoops();
         Bunny.transform.position = new Vector3(4f, World.GetYFromZ(0f), 0f);
         Host.Step();
         Assert.Equal(AnimalState.Walking, Bunny.State);
@@ -222,6 +229,7 @@ public class RideTests : EngineTest
         Assert.InRange(swing.swingPivot.eulerAngles.z, 20f, 31f);
         WalksAgain(Bunny, swing);
         Assert.Equal(0f, swing.swingPivot.eulerAngles.z);
+        NoSoundLoops();
     }
 
     [Fact]
@@ -286,6 +294,7 @@ public class RideTests : EngineTest
         // The flung animal has left the treadmill, the kitten rides it and the smoke is gone.
         Assert.Same(Game, Bunny.transform.parent);
         Assert.Equal(parts, treadmill.transform.childCount);
+        NoSoundLoops();
     }
 
     [Fact]

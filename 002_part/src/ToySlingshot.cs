@@ -82,7 +82,7 @@ public class ToySlingshot : ToyBase
 	public override void EndEquip()
 	{
 		base.EndEquip();
-		SoundController.instance.PlaySound(load, loop: true, base.transform.position.x);
+		SoundController.instance.PlaySound(load, loop: false, base.transform.position.x);
 		// The collider becomes a trigger while seated, and EndRemove turns it solid again.
 		animal.sphereCollider.isTrigger = true;
 	}
@@ -147,7 +147,7 @@ public class ToySlingshot : ToyBase
 
 	private void ShootAnimal(Rigidbody rb)
 	{
-		SoundController.instance.PlaySound(shoot, loop: true, base.transform.position.x);
+		SoundController.instance.PlaySound(shoot, loop: false, base.transform.position.x);
 		Vector3 vector = ropeCenter.position - cup.position;
 		// The direction runs from the cup to the rope center and is not normalized. At distance 2,
 		// multiplier 3 and maxForce 5, the scale clamps to 5, so the force length is 10.

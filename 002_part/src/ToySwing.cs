@@ -90,7 +90,7 @@ public class ToySwing : ToyBase
 		else if (reachedPeek && Mathf.RoundToInt(z) == Mathf.RoundToInt(-maxAngles))
 		{
 			reachedPeek = false;
-			SoundController.instance.PlaySound(swingSounds, loop: true, base.transform.position.x);
+			SoundController.instance.PlaySound(swingSounds, loop: false, base.transform.position.x);
 		}
 		swingPivot.rotation = Quaternion.Euler(0f, 0f, z);
 	}

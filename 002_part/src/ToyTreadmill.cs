@@ -194,7 +194,7 @@ public class ToyTreadmill : ToyBase
 			smokeObj.Stop();
 			smokeObj.GetComponent<DestroyTimer>().DestroyIn(1f);
 		}
-		SoundController.instance.PlaySound(Sounds.TreadmillBreakdown, 1f, loop: true, base.transform.position.x);
+		SoundController.instance.PlaySound(Sounds.TreadmillBreakdown, 1f, loop: false, base.transform.position.x);
 		SoundController.instance.StopLoopSound(Sounds.TreadmillRun);
 		// After 0.6 s the emotion track is cleared and the animal is set upright and dizzy. The
 		// treadmill is free at once, so the delay keeps the flung animal, not the next rider.
