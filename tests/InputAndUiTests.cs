@@ -152,6 +152,10 @@ public class InputAndUiTests : EngineTest
         Assert.Equal(0.5f, lerp.transform.localScale.x);
         Until(() => lerp.lerpState == LerpState.Neutral, 5f);
         Assert.True(new Vector3(2f, 2f, 1f) == lerp.transform.localScale);
+        // Shrinking eases down to its end and ends too.
+        lerp.StartCustomlerp(lerp.transform.localScale, new Vector3(0.5f, 0.5f, 1f), 0f);
+        Until(() => lerp.lerpState == LerpState.Neutral, 5f);
+        Assert.True(new Vector3(0.5f, 0.5f, 1f) == lerp.transform.localScale);
     }
 
     [Fact]

@@ -28,6 +28,7 @@ public class LerpScale : MonoBehaviour
     public float delayTime;
     public float customSpeed;
     float delayTimer;
+    Vector3 customVelocity;
 
     void Awake()
     {
@@ -257,8 +258,8 @@ public class LerpScale : MonoBehaviour
                 delayTimer += Time.deltaTime;
                 if (delayTimer >= delayTime)
                 {
-                    Vector3 initialVelocity = (Vector3.one * customSpeed);
-                    transform.localScale = Vector3.SmoothDamp(transform.localScale, endScale, ref initialVelocity, customSpeed);
+                    // The velocity carries over between frames, so the easing keeps its state.
+                    transform.localScale = Vector3.SmoothDamp(transform.localScale, endScale, ref customVelocity, customSpeed);
                     // Unity's Vector3 equality is approximate, so this ends once the scale is
                     // within a tiny distance of endScale.
                     if (transform.localScale == endScale)
