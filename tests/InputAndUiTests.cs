@@ -213,6 +213,14 @@ public class InputAndUiTests : EngineTest
             Assert.InRange(lerp.obj.localPosition.x, -100f, 100f);
             Assert.InRange(lerp.obj.localPosition.y, -50f, 50f);
         }
+        // Once its count is done it rests, and a new start moves it again.
+        Host.Run(1f);
+        Vector3 rest = lerp.obj.localPosition;
+        Host.Run(0.2f);
+        Assert.Equal(rest, lerp.obj.localPosition);
+        lerp.StartRandomLerp();
+        Host.Run(0.2f);
+        Assert.NotEqual(rest, lerp.obj.localPosition);
     }
 
     [Fact]

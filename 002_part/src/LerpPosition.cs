@@ -43,6 +43,7 @@ public class LerpPosition : MonoBehaviour
         // The point is centred on bounds. For example, a size of 200x100 gives x in -100..100 and
         // y in -50..50.
         endPos = new Vector3(Random.Range(-bounds.sizeDelta.x / 2, bounds.sizeDelta.x / 2), Random.Range(-bounds.sizeDelta.y / 2, bounds.sizeDelta.y / 2),0);
+        lerpCounter = 0;
         lerpState = LerpPositionState.Random;
     }
 
@@ -82,7 +83,7 @@ public class LerpPosition : MonoBehaviour
                 }
 
                 // When the count is reached, the state is left unchanged. The object stays where
-                // it stopped and later frames return here.
+                // it stopped and later frames return here until StartRandomLerp starts it again.
                 if (lerpCounter >= lerpCount && lerpCount != 0)
                 {
                     return;
