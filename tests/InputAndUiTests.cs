@@ -128,15 +128,19 @@ public class InputAndUiTests : EngineTest
     [Fact]
     public void LerpScaleDelayCollapsesThenEndsInARandomScale()
     {
-        LerpScale lerp = Make<LerpScale>(l => l.lerpCount = 1);
+        LerpScale lerp = Make<LerpScale>(l => l.lerpCount = 2);
         lerp.StartLerp(0.5f);
         Assert.Equal(Vector3.zero, lerp.transform.localScale);
         Host.Run(0.4f);
         Assert.Equal(LerpState.Delay, lerp.lerpState);
         Host.Run(0.2f);
         Assert.Equal(LerpState.RandomScale, lerp.lerpState);
-        Host.Run(0.5f);
-        Assert.Equal(LerpState.Neutral, lerp.lerpState);
+        // The second pulse goes to a random target near the first one's.
+        Until(() =>
+        {
+            Assert.InRange(lerp.transform.localScale.x, 0.8f, 1.3f);
+            return lerp.lerpState == LerpState.Neutral;
+        }, 1f);
     }
 
     [Fact]

@@ -313,8 +313,9 @@ public class LerpScale : MonoBehaviour
                 {
                     lerpTimer = defaultTimer;
 
-                    // A new target is drawn after every completed cycle.
-                    endScale = new Vector3(startScale.x + scaleIncrease, startScale.y + scaleIncrease, startScale.z + scaleIncrease) * Random.Range(-0.2f, 0.2f);
+                    // A new target is drawn after every completed cycle, up to a fifth off the
+                    // pulse's own.
+                    endScale = new Vector3(startScale.x + scaleIncrease, startScale.y + scaleIncrease, startScale.z + scaleIncrease) * (1f + Random.Range(-0.2f, 0.2f));
                     lerpCounter++;
                 }
 
