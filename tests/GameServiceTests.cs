@@ -64,7 +64,7 @@ public class GameServiceTests : EngineTest
         Host.Run(0.2f);
         Assert.Equal(2, sequence.canvas.transform.childCount);
         Host.Run(1f);
-        Assert.Equal(20, Room.coinsBar.value);
+        Assert.Equal(23, Room.coinsBar.value);
         Assert.Equal(0, sequence.canvas.transform.childCount);
     }
 

@@ -190,13 +190,13 @@ public class CoinsBar : MonoBehaviour
 
     public void AddCoin(int amount, Vector3 pos)
     {
-        // Integer division drops the remainder: 23 gives five coins of 4, totalling 20. Amounts
-        // under 5 give zero.
+        // Five coins share the amount and the last one carries the remainder: 23 gives four
+        // coins of 4 and one of 7.
         AddCoinsWithDelay(0.07f, amount / 5, pos);
         AddCoinsWithDelay(0.14f, amount / 5, pos);
         AddCoinsWithDelay(0.21f, amount / 5, pos);
         AddCoinsWithDelay(0.28f, amount / 5, pos);
-        AddCoinsWithDelay(0.35f, amount / 5, pos);
+        AddCoinsWithDelay(0.35f, amount / 5 + amount % 5, pos);
     }
 
     public void AddCoinsWithDelay(float _delay, int _count, Vector3 _pos)
