@@ -34,9 +34,9 @@ public class ToySwing : ToyBase
 	{
 		timer = 0f;
 		state = ToyState.Equipping;
-		// The integer Random.Range excludes maxTimes. With 2 swings and timeToReachPeak 1, this
-		// gives 2·4·1·1.5708 + 1.5708 ≈ 14.14, in phase units.
-		swingTime = Random.Range(minTimes, maxTimes) * 4 * timeToReachPeak * quarter + quarter;
+		// The integer Random.Range excludes maxTimes. With 2 swings this gives 2·4·1.5708 +
+		// 1.5708 ≈ 14.14, in phase units, whatever timeToReachPeak is.
+		swingTime = Random.Range(minTimes, maxTimes) * 4 * quarter + quarter;
 		timeInToy = swingTime;
 		base.BeginEquip(obj);
 		reachedPeek = false;
