@@ -77,20 +77,23 @@ public class ToyTreadmill : ToyBase
 		animController.PlayAnimation(animList.runs.SpecificAnim(0), loop: true, Direction.Neutral);
 		animList.TrackMovement.setTimeScale(1f);
 		// At the end of each loop, removal is allowed once the stay timer has expired, so a forced
-		// ride leaves only at a loop boundary.
-		animController.skeletonAnimation.AnimationState.Complete += delegate
-		{
-			if (equipedTimer >= timeInToy)
-			{
-				canRemove = true;
-			}
-		};
+		// ride leaves only at a loop boundary. The handler is added once, however often this runs.
+		animController.skeletonAnimation.AnimationState.Complete -= OnRunLoopComplete;
+		animController.skeletonAnimation.AnimationState.Complete += OnRunLoopComplete;
 		animList.TrackMovement.setTimeScale(1f);
 		if (preLoop != null)
 		{
 			preLoop.Stop();
 		}
 		treadmillIdle = SoundController.instance.PlayLoopSound(Sounds.TreadmillRun, loop: true, base.transform.position.x);
+	}
+
+	private void OnRunLoopComplete(Spine.TrackEntry trackEntry)
+	{
+		if (equipedTimer >= timeInToy)
+		{
+			canRemove = true;
+		}
 	}
 
 	private void BeginAnimalAnimation()
