@@ -16,7 +16,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
     public BaseAnimalBehaviour[] animals;
     public int bedType;
     public float jumpHeight;
-    private Vector3 startPos;
+    private Dictionary<int, Vector3> startPos = new Dictionary<int, Vector3>();
     private List<AudioSource> sleepingSources = new List<AudioSource>();
 
 
@@ -141,7 +141,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
         // from z, so a z of 5 becomes 2.
         _animal.beginPos = new Vector3(_animal.beginPos.x, _animal.beginPos.y, Mathf.Clamp(_animal.beginPos.z, -3.0f, 2.0f));
         _animal.beginPos.y = World.GetYFromZ(_animal.beginPos.z);
-        startPos = _animal.transform.position;
+        startPos[_animal.bedSeat] = _animal.transform.position;
         // World position is kept so the jump starts where the animal stood.
         _animal.transform.SetParent(this.transform, true);
         if (!_animal.bedData.enterOnCollision)
@@ -164,7 +164,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
 
     private void BeginRemove(BaseAnimalBehaviour _animal)
     {
-        startPos = _animal.transform.position;
+        startPos[_animal.bedSeat] = _animal.transform.position;
         _animal.coolDownTimer.StartTimer(this.gameObject, 60);
         _animal.PlayAnimation(Animations.Neutral, false, Direction.Neutral, false, false);
         _animal.animalBedState = AnimalBedState.Removing;
@@ -253,7 +253,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
                     case AnimalBedState.Equipping:
                         // The animal jumps from where it stood to its seat, then lies down and the
                         // seat is saved.
-                        _animal.PerformJump(startPos, animalPositions[_animal.bedSeat].position, () => { _animal.PlayAnimation(Animations.Lay, true, Direction.Neutral, false, false); _animal.PlayAnimation(Animations.EyesClose, false, Direction.Neutral, false, false); _animal.animalBedState = AnimalBedState.Equipped; FinalizeEquip(_animal); });
+                        _animal.PerformJump(startPos[_animal.bedSeat], animalPositions[_animal.bedSeat].position, () => { _animal.PlayAnimation(Animations.Lay, true, Direction.Neutral, false, false); _animal.PlayAnimation(Animations.EyesClose, false, Direction.Neutral, false, false); _animal.animalBedState = AnimalBedState.Equipped; FinalizeEquip(_animal); });
                         break;
                     case AnimalBedState.Equipped:
                         UpdateEquiped(_animal);
