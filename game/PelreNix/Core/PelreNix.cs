@@ -15,11 +15,11 @@ namespace PelreNix.Core
         /// <summary>
         /// Set by Start; ShowBanner refuses while it is false.
         /// </summary>
-        protected bool bv;
+        protected bool mIsStarted;
         /// <summary>
         /// The one pending native callback.
         /// </summary>
-        protected Action<int, string> bw;
+        protected Action<int, string> mCallbackDelegate;
         public bool s_iapDisabled;
         public bool s_adIsVisible;
         protected bool mIsShowChartboostOnPlayButtonPlayed;
@@ -53,7 +53,7 @@ namespace PelreNix.Core
 
         public virtual void Start(string packageName, string signature, bool checkSignature = true)
         {
-            bv = true;
+            mIsStarted = true;
         }
 
         public virtual void ShowMessageBox(string titleAndMessage)
@@ -170,8 +170,8 @@ namespace PelreNix.Core
                 return;
             }
             string value = message.Substring(first + ACTION_MESSAGE_SEPARATOR.Length, last - first - ACTION_MESSAGE_SEPARATOR.Length);
-            Action<int, string> callback = bw;
-            bw = null;
+            Action<int, string> callback = mCallbackDelegate;
+            mCallbackDelegate = null;
             if (callback != null)
             {
                 callback(tag, value);

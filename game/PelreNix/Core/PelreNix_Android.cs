@@ -20,9 +20,9 @@ namespace PelreNix.Core
 		public override void Start(string packageName, string signature, bool checkSignature = true)
 		{
             Debug.Log(string.Format("PelreNix_Android:Start>packageName:{0} signature{1} checkSignature{2}", packageName, signature, checkSignature));
-            // ShowBanner quits the app while bv is false, so Start has to run before any banner
-            // request.
-            bv = true;
+            // ShowBanner quits the app while mIsStarted is false, so Start has to run before any
+            // banner request.
+            mIsStarted = true;
             // The first run after install only clears isFirstRunAfterInstall2. From the second run
             // on, isFirstRunAfterInstall is also cleared, so that key is left untouched only on
             // the first run.
@@ -140,7 +140,7 @@ namespace PelreNix.Core
 			// whose reply may still be pending; a call without one leaves it pending.
 			if (callbackDelegate != null)
 			{
-				bw = callbackDelegate;
+				mCallbackDelegate = callbackDelegate;
 			}
             using AndroidJavaClass andClass = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity");
             andClass.CallStatic("android_callaction_void_callback", actiontype, callbackTag, param);
@@ -149,12 +149,11 @@ namespace PelreNix.Core
         public override string CallAction_Retstr(int actiontype, string param = "")
 		{
 			using AndroidJavaClass andClass = new AndroidJavaClass("wj.utils.LBLibraryAndroidUnity");
-			string text = andClass.CallStatic<string>("android_callaction_retstring", new object[]
+			return andClass.CallStatic<string>("android_callaction_retstring", new object[]
 			{
 				actiontype,
 				param
 			});
-			return text;
 		}
 
         public override void InAppPurchase(int callbackTag, string iapId, Action<int, string> callback)
@@ -164,8 +163,7 @@ namespace PelreNix.Core
 			{
 				return;
 			}
-			string param = iapId;
-            this.CallAction_Void_Callback(11, callbackTag, param, callback);
+            this.CallAction_Void_Callback(11, callbackTag, iapId, callback);
 		}
 
 		[Obsolete("弃用: 华为应用渠道同步内购信息，已移动到原生端执行，废弃", true)]
@@ -211,7 +209,7 @@ namespace PelreNix.Core
 
 		public override void ShowBanner(string adsId, char adSize, int x, int y)
 		{
-			if (!bv)
+			if (!mIsStarted)
 			{
                 Debug.LogError("WJUtils not started, quiting!");
 				Application.Quit();
@@ -237,10 +235,8 @@ namespace PelreNix.Core
 
 		public override Vector2 GetBannerRealSize(char adSize)
 		{
-			string param = adSize.ToString() ?? "";
 			// The native answer is parsed as a position string into width and height.
-			Vector2 js = LBUnityHelper.ParsePositionString(CallAction_Retstr(102, param));
-			return js;
+			return LBUnityHelper.ParsePositionString(CallAction_Retstr(102, adSize.ToString()));
 		}
 
         public override bool IsInterstitialReady()
@@ -294,12 +290,7 @@ namespace PelreNix.Core
 
 		public override string GetChannelName()
 		{
-			string result = null;
-			if (result == null)
-			{
-				result = CallAction_Retstr(126, "");
-			}
-			return result;
+			return CallAction_Retstr(126, "");
 		}
 
 		public override string GetCompassBIStyleDeviceType()
@@ -315,12 +306,12 @@ namespace PelreNix.Core
 		public override string GetDeviceUID()
 		{
 			// Only an empty answer falls back to action 112.
-			string @string = CallAction_Retstr(105, "");
-			if (@string == "")
+			string uid = CallAction_Retstr(105, "");
+			if (uid == "")
 			{
-				@string = CallAction_Retstr(112, "");
+				uid = CallAction_Retstr(112, "");
 			}
-			return @string;
+			return uid;
 		}
 
         protected override void AddLocalNotification(string notifiText, float waitSecond, bool clearAllNotifi = false, string soundFileName = "notifi.mp3")

@@ -39,7 +39,7 @@ namespace PelreNix.Core
 		{
             Debug.Log("CallAction_Void_Callback: " + actiontype + ", param:" + param);
 			// The delegate is stored but never invoked in this class.
-			bw = callbackDelegate;
+			mCallbackDelegate = callbackDelegate;
 		}
 
         public override string CallAction_Retstr(int actiontype, string param = "")
@@ -48,12 +48,12 @@ namespace PelreNix.Core
 			// canned values, and every other code returns "unknown".
 			if (actiontype == 5)
 			{
-				string text = "C:\\AlbumTest";
-				if (!Directory.Exists(text))
+				string folder = "C:\\AlbumTest";
+				if (!Directory.Exists(folder))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(folder);
 				}
-				return text;
+				return folder;
 			}
 			if (actiontype == 32)
 			{
@@ -78,8 +78,7 @@ namespace PelreNix.Core
 			{
 				return;
 			}
-			string param = iapId;
-            CallAction_Void_Callback(11, callbackTag, param, callback);
+            CallAction_Void_Callback(11, callbackTag, iapId, callback);
 		}
 
         public override void SyncHuaWeiStorePlist()
@@ -116,7 +115,7 @@ namespace PelreNix.Core
 
 		public override void ShowBanner(string adsId, char adSize, int x, int y)
 		{
-			if (!bv)
+			if (!mIsStarted)
 			{
                 Debug.LogError("WJUtils not started, quiting!");
 				Application.Quit();
@@ -149,30 +148,30 @@ namespace PelreNix.Core
 		{
 			// Base sizes for adSize '1' to '4'; any other code gives 0×0. The result is scaled, so
 			// '2' with scale 2 gives 600×500.
-			float num = 0f;
-			float num2 = 0f;
+			float width = 0f;
+			float height = 0f;
 			if (adSize == '1')
 			{
-				num = 320f;
-				num2 = 50f;
+				width = 320f;
+				height = 50f;
 			}
 			else if (adSize == '2')
 			{
-				num = 300f;
-				num2 = 250f;
+				width = 300f;
+				height = 250f;
 			}
 			else if (adSize == '3')
 			{
-				num = 468f;
-				num2 = 60f;
+				width = 468f;
+				height = 60f;
 			}
 			else if (adSize == '4')
 			{
-				num = 728f;
-				num2 = 90f;
+				width = 728f;
+				height = 90f;
 			}
-			float num3 = getIOSDisplayScaleTimes();
-			return new Vector2(num * num3, num2 * num3);
+			float scale = getIOSDisplayScaleTimes();
+			return new Vector2(width * scale, height * scale);
 		}
 
         public override bool IsInterstitialReady()
@@ -213,41 +212,41 @@ namespace PelreNix.Core
 			// Exact float comparison of the aspect ratio in either orientation; the first match
 			// wins. For example 640×960 gives 0.6666667, which is "iPhone". A zero dimension
 			// yields NaN or infinity and ends up "unknown".
-			float deteFloat = (float)Screen.width / (float)Screen.height;
-			float deteFloat2 = (float)Screen.height / (float)Screen.width;
-			float num = 0.6666667f;
-			float num2 = 0.5633803f;
-			float num3 = 0.75f;
-			float num4 = 0.69849247f;
-			float num5 = 0.46182266f;
-			float num6 = 0.46205357f;
-			float num7 = 0.46205357f;
+			float ratio = (float)Screen.width / Screen.height;
+			float inverseRatio = (float)Screen.height / Screen.width;
+			float iPhoneRatio = 0.6666667f;
+			float iPhone5Ratio = 0.5633803f;
+			float iPadRatio = 0.75f;
+			float iPadProRatio = 0.69849247f;
+			float iPhoneXRatio = 0.46182266f;
+			float iPhoneXRRatio = 0.46205357f;
+			float iPhoneXSMaxRatio = 0.46205357f;
 			string result = "";
-			if (deteFloat == num || deteFloat2 == num)
+			if (ratio == iPhoneRatio || inverseRatio == iPhoneRatio)
 			{
 				result = "iPhone";
 			}
-			else if (deteFloat == num2 || deteFloat2 == num2)
+			else if (ratio == iPhone5Ratio || inverseRatio == iPhone5Ratio)
 			{
 				result = "iPhone5";
 			}
-			else if (deteFloat == num3 || deteFloat2 == num3)
+			else if (ratio == iPadRatio || inverseRatio == iPadRatio)
 			{
 				result = "iPad";
 			}
-			else if (deteFloat == num4 || deteFloat2 == num4)
+			else if (ratio == iPadProRatio || inverseRatio == iPadProRatio)
 			{
 				result = "iPadPro";
 			}
-			else if (deteFloat == num5 || deteFloat2 == num5)
+			else if (ratio == iPhoneXRatio || inverseRatio == iPhoneXRatio)
 			{
 				result = "iPhoneX";
 			}
-			else if (deteFloat == num6 || deteFloat2 == num6)
+			else if (ratio == iPhoneXRRatio || inverseRatio == iPhoneXRRatio)
 			{
 				result = "iPhoneXR";
 			}
-			else if (deteFloat == num7 || deteFloat2 == num7)
+			else if (ratio == iPhoneXSMaxRatio || inverseRatio == iPhoneXSMaxRatio)
 			{
 				result = "iPhoneXSMax";
 			}
@@ -298,13 +297,13 @@ namespace PelreNix.Core
 			}
 			// Readiness flips only when queried more than 5 real seconds after the last flip. For
 			// example, a call at t=6 gives ready and a call at t=12 gives not ready.
-			bool flag = Time.realtimeSinceStartup - this.s_testGetFreeLastTime > 5f;
-			if (flag && !this.s_testGetFreeIsReady)
+			bool canFlip = Time.realtimeSinceStartup - this.s_testGetFreeLastTime > 5f;
+			if (canFlip && !this.s_testGetFreeIsReady)
 			{
 				this.s_testGetFreeIsReady = true;
 				this.s_testGetFreeLastTime = Time.realtimeSinceStartup;
 			}
-			else if (flag && this.s_testGetFreeIsReady)
+			else if (canFlip && this.s_testGetFreeIsReady)
 			{
 				this.s_testGetFreeIsReady = false;
 				this.s_testGetFreeLastTime = Time.realtimeSinceStartup;

@@ -77,8 +77,7 @@ namespace PelreNix.Core
 			{
 				return;
 			}
-			string param = iapId;
-			CallAction_Void_Callback(11, callbackTag, param, callback);
+			CallAction_Void_Callback(11, callbackTag, iapId, callback);
 		}
 
         public override void SyncHuaWeiStorePlist()
@@ -99,7 +98,7 @@ namespace PelreNix.Core
 
         public override void ShowBanner(string adsId, char adSize, int x, int y)
 		{
-			if (!bv)
+			if (!mIsStarted)
 			{
                 Debug.LogError("WJUtils not started, quiting!");
 				Application.Quit();
@@ -125,30 +124,30 @@ namespace PelreNix.Core
 
 		public override Vector2 GetBannerRealSize(char adSize)
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float width = 0f;
+			float height = 0f;
 			if (adSize == '1')
 			{
-				num = 320f;
-				num2 = 50f;
+				width = 320f;
+				height = 50f;
 			}
 			else if (adSize == '2')
 			{
-				num = 300f;
-				num2 = 250f;
+				width = 300f;
+				height = 250f;
 			}
 			else if (adSize == '3')
 			{
-				num = 468f;
-				num2 = 60f;
+				width = 468f;
+				height = 60f;
 			}
 			else if (adSize == '4')
 			{
-				num = 728f;
-				num2 = 90f;
+				width = 728f;
+				height = 90f;
 			}
-			float num3 = getIOSDisplayScaleTimes();
-			return new Vector2(num * num3, num2 * num3);
+			float scale = getIOSDisplayScaleTimes();
+			return new Vector2(width * scale, height * scale);
 		}
 
 		public override bool IsInterstitialReady()
@@ -186,41 +185,41 @@ namespace PelreNix.Core
 		public override string GetDeviceType()
 		{
 			// Same aspect-ratio matching as the editor: exact float comparison, first match wins.
-			float deteFloat = (float)Screen.width / (float)Screen.height;
-			float deteFloat2 = (float)Screen.height / (float)Screen.width;
-			float num = 0.6666667f;
-			float num2 = 0.5633803f;
-			float num3 = 0.75f;
-			float num4 = 0.69849247f;
-			float num5 = 0.46182266f;
-			float num6 = 0.46205357f;
-			float num7 = 0.46205357f;
+			float ratio = (float)Screen.width / Screen.height;
+			float inverseRatio = (float)Screen.height / Screen.width;
+			float iPhoneRatio = 0.6666667f;
+			float iPhone5Ratio = 0.5633803f;
+			float iPadRatio = 0.75f;
+			float iPadProRatio = 0.69849247f;
+			float iPhoneXRatio = 0.46182266f;
+			float iPhoneXRRatio = 0.46205357f;
+			float iPhoneXSMaxRatio = 0.46205357f;
 			string result = "";
-			if (deteFloat == num || deteFloat2 == num)
+			if (ratio == iPhoneRatio || inverseRatio == iPhoneRatio)
 			{
 				result = "iPhone";
 			}
-			else if (deteFloat == num2 || deteFloat2 == num2)
+			else if (ratio == iPhone5Ratio || inverseRatio == iPhone5Ratio)
 			{
 				result = "iPhone5";
 			}
-			else if (deteFloat == num3 || deteFloat2 == num3)
+			else if (ratio == iPadRatio || inverseRatio == iPadRatio)
 			{
 				result = "iPad";
 			}
-			else if (deteFloat == num4 || deteFloat2 == num4)
+			else if (ratio == iPadProRatio || inverseRatio == iPadProRatio)
 			{
 				result = "iPadPro";
 			}
-			else if (deteFloat == num5 || deteFloat2 == num5)
+			else if (ratio == iPhoneXRatio || inverseRatio == iPhoneXRatio)
 			{
 				result = "iPhoneX";
 			}
-			else if (deteFloat == num6 || deteFloat2 == num6)
+			else if (ratio == iPhoneXRRatio || inverseRatio == iPhoneXRRatio)
 			{
 				result = "iPhoneXR";
 			}
-			else if (deteFloat == num7 || deteFloat2 == num7)
+			else if (ratio == iPhoneXSMaxRatio || inverseRatio == iPhoneXSMaxRatio)
 			{
 				result = "iPhoneXSMax";
 			}

@@ -64,7 +64,7 @@ namespace PelreNix.Core
 			// invoked here.
 			if (callbackDelegate != null)
 			{
-				bw = callbackDelegate;
+				mCallbackDelegate = callbackDelegate;
 			}
 		}
         
@@ -79,8 +79,7 @@ namespace PelreNix.Core
 			{
 				return;
 			}
-			string param = iapId;
-			CallAction_Void_Callback(11, callbackTag, param, callback);
+			CallAction_Void_Callback(11, callbackTag, iapId, callback);
 		}
 
 		public override void SyncHuaWeiStorePlist()
@@ -105,13 +104,13 @@ namespace PelreNix.Core
 
 		public override void SaveLastScreenshotToSystemAlbum(string folderName = "")
 		{
-			string text = LBCaptureHelper.SaveLastScreenshot(false);
+			string path = LBCaptureHelper.SaveLastScreenshot(false);
 			// A null or empty path means the save failed, so nothing is sent.
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(path))
 			{
 				return;
 			}
-			CallAction_Void(34, text);
+			CallAction_Void(34, path);
 		}
 
 		public override void StartBanner()
@@ -122,7 +121,7 @@ namespace PelreNix.Core
         
 		public override void ShowBanner(string adsId, char adSize, int x, int y)
 		{
-			if (!bv)
+			if (!mIsStarted)
 			{
                 Debug.LogError("WJUtils not started, quiting!");
 				Application.Quit();
@@ -144,30 +143,30 @@ namespace PelreNix.Core
 
 		public override Vector2 GetBannerRealSize(char adSize)
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float width = 0f;
+			float height = 0f;
 			if (adSize == '1')
 			{
-				num = 320f;
-				num2 = 50f;
+				width = 320f;
+				height = 50f;
 			}
 			else if (adSize == '2')
 			{
-				num = 300f;
-				num2 = 250f;
+				width = 300f;
+				height = 250f;
 			}
 			else if (adSize == '3')
 			{
-				num = 468f;
-				num2 = 60f;
+				width = 468f;
+				height = 60f;
 			}
 			else if (adSize == '4')
 			{
-				num = 728f;
-				num2 = 90f;
+				width = 728f;
+				height = 90f;
 			}
-			float num3 = getIOSDisplayScaleTimes();
-			return new Vector2(num * num3, num2 * num3);
+			float scale = getIOSDisplayScaleTimes();
+			return new Vector2(width * scale, height * scale);
 		}
 
 		public override bool IsInterstitialReady()
@@ -233,12 +232,12 @@ namespace PelreNix.Core
         
 		public override string GetDeviceUID()
 		{
-			string @string = CallAction_Retstr(105, "");
-			if (@string == "")
+			string uid = CallAction_Retstr(105, "");
+			if (uid == "")
 			{
-				@string = CallAction_Retstr(112, "");
+				uid = CallAction_Retstr(112, "");
 			}
-			return @string;
+			return uid;
 		}
 
         public override bool HasIDFA()
@@ -290,14 +289,14 @@ namespace PelreNix.Core
 
 		public override GDPRConsentStatus GetGDPRAdsConsent()
 		{
-			string text = CallAction_Retstr(138, "");
+			string answer = CallAction_Retstr(138, "");
 			// "00" or "01" means not initialized and "11" means consent. Anything else, including
 			// "10" and "unknown", counts as no consent.
-			if (text.Equals("00") || text.Equals("01"))
+			if (answer.Equals("00") || answer.Equals("01"))
 			{
 				return GDPRConsentStatus.SDK_NOT_INITIALIZED;
 			}
-			if (!text.Equals("11"))
+			if (!answer.Equals("11"))
 			{
 				return GDPRConsentStatus.NO_USER_CONSENT;
 			}
