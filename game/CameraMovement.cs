@@ -44,8 +44,8 @@ public class CameraMovement : MonoBehaviour {
 
 		// Half the view width: orthographic size 5 at aspect 2 gives 10, so a room left width of
 		// 30 allows x down to -20.
-		float camWidht = 2f * cam.orthographicSize * cam.aspect / 2;
-		_pos_x = Mathf.Clamp(_pos_x, -World.instance.roomWidthLeft + camWidht , World.instance.roomWidthRight - camWidht);
+		float halfCamWidth = 2f * cam.orthographicSize * cam.aspect / 2;
+		_pos_x = Mathf.Clamp(_pos_x, -World.instance.roomWidthLeft + halfCamWidth , World.instance.roomWidthRight - halfCamWidth);
 
 		cam.transform.position = new Vector3(_pos_x, cam.transform.position.y, cam.transform.position.z);
 		

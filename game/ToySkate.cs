@@ -24,7 +24,7 @@ public class ToySkate : ToyBase
 		{
 			animator.Play("SkateboardAnim");
 		}
-		SoundController.instance.PlaySound(Sounds.SkateboardRide, 1f, loop: true, base.transform.position.x);
+		SoundController.instance.PlaySound(Sounds.SkateboardRide, 1f, loop: true, transform.position.x);
 	}
 
 	public override void StopToyAnimation()

@@ -61,7 +61,7 @@ public class ToySlide : ToyBase
 		// State is set to Equipped only here, so EquipedUpdate can trigger removal only after this
 		// point.
 		state = ToyState.Equipped;
-		SoundController.instance.PlaySound(Sounds.SlideDown, 0.7f, loop: true, base.transform.position.x);
+		SoundController.instance.PlaySound(Sounds.SlideDown, 0.7f, loop: true, transform.position.x);
 	}
 
 	public override void Update()

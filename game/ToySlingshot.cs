@@ -44,20 +44,20 @@ public class ToySlingshot : ToyBase
 		state = ToyState.Removed;
 		animal = animalGameObject.GetComponent<BaseAnimalBehaviour>();
 		animalGameObject.transform.SetParent(World.instance.gameParent, worldPositionStays: true);
-		animalGameObject.transform.eulerAngles = new Vector3(0f, 0f, 0f);
+		animalGameObject.transform.eulerAngles = Vector3.zero;
 		animal.SetState(AnimalState.MidAir);
 		animal.enabled = true;
-		animal.coolDownTimer.StartTimer(base.gameObject);
+		animal.coolDownTimer.StartTimer(gameObject);
 		animalGameObject.GetComponent<SphereCollider>().enabled = true;
 		animal.sphereCollider.isTrigger = false;
-		Rigidbody component = animalGameObject.GetComponent<Rigidbody>();
-		component.useGravity = true;
-		component.isKinematic = false;
-		component.drag = 0f;
+		Rigidbody body = animalGameObject.GetComponent<Rigidbody>();
+		body.useGravity = true;
+		body.isKinematic = false;
+		body.drag = 0f;
 		animal.ToggleGroundedOnFalling(_toggle: true);
 		animalGameObject = null;
 		animal = null;
-		ShootAnimal(component);
+		ShootAnimal(body);
 		// `src` is set only in OnTouch, and EndRemove is reached only from a drag that OnTouch
 		// started.
 		src.Stop();
@@ -76,13 +76,13 @@ public class ToySlingshot : ToyBase
 	{
 		base.BeginEquip(obj);
 		// The animal is parented to the slingshot and keeps its world pose.
-		animalGameObject.transform.SetParent(base.transform, worldPositionStays: true);
+		animalGameObject.transform.SetParent(transform, worldPositionStays: true);
 	}
 
 	public override void EndEquip()
 	{
 		base.EndEquip();
-		SoundController.instance.PlaySound(load, loop: false, base.transform.position.x);
+		SoundController.instance.PlaySound(load, loop: false, transform.position.x);
 		// The collider becomes a trigger while seated, and EndRemove turns it solid again.
 		animal.sphereCollider.isTrigger = true;
 	}
@@ -95,7 +95,7 @@ public class ToySlingshot : ToyBase
 		{
 			touch = _touch;
 			dragging = true;
-			src = SoundController.instance.PlayLoopSound(pull, loop: true, base.transform.position.x);
+			src = SoundController.instance.PlayLoopSound(pull, loop: true, transform.position.x);
 		}
 	}
 
@@ -130,27 +130,26 @@ public class ToySlingshot : ToyBase
 	private void SetCupPositionAndRotation(Vector3 pos)
 	{
 		cup.position = new Vector3(pos.x, pos.y, cup.position.z);
-		Vector3 vector = cup.position - ropeCenter.position;
-		// 57.29578 converts radians to degrees. A cup straight below the rope center gives -90,
-		// plus 90, so the rotation is 0.
-		float num = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
-		cup.rotation = Quaternion.Euler(0f, 0f, num + 90f);
+		Vector3 offset = cup.position - ropeCenter.position;
+		// A cup straight below the rope center gives -90, plus 90, so the rotation is 0.
+		float angle = Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg;
+		cup.rotation = Quaternion.Euler(0f, 0f, angle + 90f);
 	}
 
 	private void MoveCupToRestingPos()
 	{
 		cup.position = Vector3.MoveTowards(cup.position, new Vector3(restingPos.position.x, restingPos.position.y, cup.position.z), moveBackSpeed * Time.deltaTime);
-		Vector3 vector = cup.position - ropeCenter.position;
-		float num = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
-		cup.rotation = Quaternion.Euler(0f, 0f, num + 90f);
+		Vector3 offset = cup.position - ropeCenter.position;
+		float angle = Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg;
+		cup.rotation = Quaternion.Euler(0f, 0f, angle + 90f);
 	}
 
 	private void ShootAnimal(Rigidbody rb)
 	{
-		SoundController.instance.PlaySound(shoot, loop: false, base.transform.position.x);
-		Vector3 vector = ropeCenter.position - cup.position;
+		SoundController.instance.PlaySound(shoot, loop: false, transform.position.x);
+		Vector3 direction = ropeCenter.position - cup.position;
 		// The direction runs from the cup to the rope center and is not normalized. At distance 2,
 		// multiplier 3 and maxForce 5, the scale clamps to 5, so the force length is 10.
-		rb.AddForce(vector * Mathf.Clamp(Vector3.Distance(cup.position, ropeCenter.position) * shootForceMultiplier, 0f, maxForce));
+		rb.AddForce(direction * Mathf.Clamp(Vector3.Distance(cup.position, ropeCenter.position) * shootForceMultiplier, 0f, maxForce));
 	}
 }

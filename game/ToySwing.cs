@@ -21,12 +21,12 @@ public class ToySwing : ToyBase
 
 	private float quarter;
 
-	private bool reachedPeek;
+	private bool reachedPeak;
 
 	public override void Awake()
 	{
 		// A quarter is π/2, the phase from rest to the first peak.
-		quarter = 1.57079637f;
+		quarter = Mathf.PI / 2f;
 		base.Awake();
 	}
 
@@ -39,13 +39,13 @@ public class ToySwing : ToyBase
 		swingTime = Random.Range(minTimes, maxTimes) * 4 * quarter + quarter;
 		timeInToy = swingTime;
 		base.BeginEquip(obj);
-		reachedPeek = false;
+		reachedPeak = false;
 	}
 
 	public override void BeginRemove()
 	{
 		base.BeginRemove();
-		swingPivot.rotation = Quaternion.Euler(0f, 0f, 0f);
+		swingPivot.rotation = Quaternion.identity;
 	}
 
 	public override void EndEquip()
@@ -79,18 +79,18 @@ public class ToySwing : ToyBase
 	private void Swing()
 	{
 		float z = Mathf.Sin(timer) * maxAngles;
-		// This fires only on a frame whose rounded angle equals the rounded peak. reachedPeek
+		// This fires only on a frame whose rounded angle equals the rounded peak. reachedPeak
 		// alternates, so the emotion plays at +peak and the sound at -peak.
-		if (!reachedPeek && Mathf.RoundToInt(z) == Mathf.RoundToInt(maxAngles))
+		if (!reachedPeak && Mathf.RoundToInt(z) == Mathf.RoundToInt(maxAngles))
 		{
 			animal.PlayAnimation(Animations.ClickEmotions, loop: false, Direction.Right);
 			animal.PlayAnimation(Animations.Idle, loop: true, Direction.Right, true, true);
-			reachedPeek = true;
+			reachedPeak = true;
 		}
-		else if (reachedPeek && Mathf.RoundToInt(z) == Mathf.RoundToInt(-maxAngles))
+		else if (reachedPeak && Mathf.RoundToInt(z) == Mathf.RoundToInt(-maxAngles))
 		{
-			reachedPeek = false;
-			SoundController.instance.PlaySound(swingSounds, loop: false, base.transform.position.x);
+			reachedPeak = false;
+			SoundController.instance.PlaySound(swingSounds, loop: false, transform.position.x);
 		}
 		swingPivot.rotation = Quaternion.Euler(0f, 0f, z);
 	}

@@ -51,9 +51,9 @@ public class ToyTrampoline : ToyBase
 		animalGameObject.transform.position = World.Parabola(_startPos, _endPos, finalJumpHeight, jumpAnimPhase) + Vector3.up * 0.6f;
 		if (rotate)
 		{
-			Quaternion quaternion = Quaternion.Euler(new Vector3(0f, 0f, jumpAnimPhase * bonusRotation + currentRotation));
+			Quaternion targetRotation = Quaternion.Euler(new Vector3(0f, 0f, jumpAnimPhase * bonusRotation + currentRotation));
 			// Slerp clamps t, so from phase 0.5 on the animal sits fully at the target angle.
-			animal.transform.rotation = Quaternion.Slerp(animal.transform.rotation, quaternion, jumpAnimPhase * 2f);
+			animal.transform.rotation = Quaternion.Slerp(animal.transform.rotation, targetRotation, jumpAnimPhase * 2f);
 		}
 		if (jumpAnimPhase >= 1f)
 		{
@@ -71,14 +71,14 @@ public class ToyTrampoline : ToyBase
 		animalGameObject.GetComponent<SphereCollider>().enabled = true;
 		animal.baseAnimList.TrackMovement.setTimeScale(2f);
 		animal.baseAnimList.TrackEmotion.setTimeScale(2f);
-		animal.transform.position += base.transform.up * 0.6f;
+		animal.transform.position += transform.up * 0.6f;
 		animal.transform.GetChild(0).localPosition = Vector3.up * -0.6f;
 		StartJump();
 	}
 
 	private void StartJump()
 	{
-		SoundController.instance.PlaySound(Sounds.TrampolineHit, 1f, loop: true, base.transform.position.x);
+		SoundController.instance.PlaySound(Sounds.TrampolineHit, 1f, loop: true, transform.position.x);
 		finalJumpHeight = trampolineJumpHeight;
 		rotate = false;
 		currentRotation = 0f;
@@ -135,7 +135,7 @@ public class ToyTrampoline : ToyBase
 	{
 		base.BeginRemove();
 		jumpAnimPhase = 0f;
-		animal.transform.position -= base.transform.up * 0.6f;
+		animal.transform.position -= transform.up * 0.6f;
 		animal.transform.GetChild(0).localPosition = Vector3.zero;
 		animal.DisableRotation();
 	}

@@ -46,7 +46,7 @@ public class ToyTreadmill : ToyBase
 		// The pre-loop sound plays only for forced equips. BeginToyAnimation stops it.
 		if (equipType == EquipType.Force)
 		{
-			preLoop = SoundController.instance.PlaySound(Sounds.TreadmillPreLoop, 1f, loop: true, base.transform.position.x);
+			preLoop = SoundController.instance.PlaySound(Sounds.TreadmillPreLoop, 1f, loop: true, transform.position.x);
 		}
 	}
 
@@ -85,7 +85,7 @@ public class ToyTreadmill : ToyBase
 		{
 			preLoop.Stop();
 		}
-		treadmillIdle = SoundController.instance.PlayLoopSound(Sounds.TreadmillRun, loop: true, base.transform.position.x);
+		treadmillIdle = SoundController.instance.PlayLoopSound(Sounds.TreadmillRun, loop: true, transform.position.x);
 	}
 
 	private void OnRunLoopComplete(Spine.TrackEntry trackEntry)
@@ -159,11 +159,11 @@ public class ToyTreadmill : ToyBase
 			}
 			// The pitch uses the count from before this tap's increment, for example a count of 3
 			// gives pitch 1.3.
-			float num = clickCounter / 10f;
-			SoundController.instance.PlaySoundCustomPitch(Sounds.TreadmillTurnOn, 1f + num);
+			float pitchIncrease = clickCounter / 10f;
+			SoundController.instance.PlaySoundCustomPitch(Sounds.TreadmillTurnOn, 1f + pitchIncrease);
 			if (treadmillIdle != null)
 			{
-				treadmillIdle.pitch = 1f + num;
+				treadmillIdle.pitch = 1f + pitchIncrease;
 			}
 			IncreaseSpeed();
 		}
@@ -181,8 +181,7 @@ public class ToyTreadmill : ToyBase
 		animal.rb.freezeRotation = true;
 		// Multiplied by 6 as a velocity change, this gives about (-9, 6.6, -2.4) units per second,
 		// regardless of mass.
-		Vector3 vector = new Vector3(-1.5f, 1.1f, -0.4f);
-		animal.rb.AddForce(vector * 6f, ForceMode.VelocityChange);
+		animal.rb.AddForce(new Vector3(-1.5f, 1.1f, -0.4f) * 6f, ForceMode.VelocityChange);
 		// This keeps the flung animal from hitting the treadmill.
 		Physics.IgnoreCollision(animal.sphereCollider, toyCollider);
 		state = ToyState.Removed;
@@ -197,7 +196,7 @@ public class ToyTreadmill : ToyBase
 			smokeObj.Stop();
 			smokeObj.GetComponent<DestroyTimer>().DestroyIn(1f);
 		}
-		SoundController.instance.PlaySound(Sounds.TreadmillBreakdown, 1f, loop: false, base.transform.position.x);
+		SoundController.instance.PlaySound(Sounds.TreadmillBreakdown, 1f, loop: false, transform.position.x);
 		SoundController.instance.StopLoopSound(Sounds.TreadmillRun);
 		// After 0.6 s the emotion track is cleared and the animal is set upright and dizzy. The
 		// treadmill is free at once, so the delay keeps the flung animal, not the next rider.
@@ -222,7 +221,7 @@ public class ToyTreadmill : ToyBase
 		// The count rises even when the animation list is missing. Tap 6 reaches max speed and the
 		// next call flings the animal.
 		clickCounter++;
-		if (!(animList != null) || animList.TrackMovement == null)
+		if (animList == null || animList.TrackMovement == null)
 		{
 			return;
 		}
@@ -260,7 +259,7 @@ public class ToyTreadmill : ToyBase
 		case 6:
 			animController.AddToPlaySequence(animList.runs.SpecificAnim(5), true, 0f);
 			isMaxSpeed = true;
-			smokeObj = UnityEngine.Object.Instantiate(smoke, base.gameObject.transform);
+			smokeObj = UnityEngine.Object.Instantiate(smoke, transform);
 			Vector3 position = smokeObj.transform.position;
 			// The smoke follows the treadmill and sits at z 1, 0.35 above the treadmill's origin.
 			position.z = 1f;

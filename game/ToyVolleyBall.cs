@@ -81,18 +81,18 @@ public class ToyVolleyBall : MonoBehaviour, ITouchable
 
 	public void Update()
 	{
-		bool flag = true;
+		bool bothSeated = true;
 		for (int i = 0; i < 2; i++)
 		{
 			if (seats[i].state != ToyState.Equipped)
 			{
-				flag = false;
+				bothSeated = false;
 				break;
 			}
 		}
 		// A positive side means seat 1 jumps, otherwise seat 0 jumps.
-		int num = ((side > 0) ? 1 : 0);
-		if (!flag)
+		int jumper = side > 0 ? 1 : 0;
+		if (!bothSeated)
 		{
 			// Unless both seats are filled, nothing happens until a rally ends. Then the ball
 			// keeps flying until it drops below its start height, and everything resets.
@@ -108,17 +108,17 @@ public class ToyVolleyBall : MonoBehaviour, ITouchable
 			ball.localPosition = new Vector3(ball.localPosition.x, ballStartPos.y, ball.localPosition.z);
 			isOver = false;
 			// The next server is the side the ball landed on.
-			side = ((!(ball.localPosition.x < 0f)) ? 1 : (-1));
+			side = ball.localPosition.x < 0f ? -1 : 1;
 			isSwitched = false;
 			startVolleyBall = false;
 			jumpTimer = 0f;
 		}
 		else
 		{
-			int num2 = ((!(side > 0)) ? 1 : 0);
+			int other = side > 0 ? 0 : 1;
 			// A false result means a jump has finished. After jumpCount finished jumps the rally
 			// ends.
-			if (!PerformJump(seats[num].animal, seats[num2].animal, (Direction)num, seats[num].toySnapPosition.position))
+			if (!PerformJump(seats[jumper].animal, seats[other].animal, (Direction)jumper, seats[jumper].toySnapPosition.position))
 			{
 				jumpCounter++;
 				if (jumpCounter >= jumpCount)
@@ -140,7 +140,7 @@ public class ToyVolleyBall : MonoBehaviour, ITouchable
 		ballTimer += Time.deltaTime;
 		// With ballSide 1 the ball flies from seat 0's point to seat 1's point, and -1 reverses
 		// that.
-		ball.position = World.Parabola(calculatedPositions[(-ballSide > 0) ? 1 : 0], calculatedPositions[(ballSide > 0) ? 1 : 0], ballHeight, ballTimer);
+		ball.position = World.Parabola(calculatedPositions[-ballSide > 0 ? 1 : 0], calculatedPositions[ballSide > 0 ? 1 : 0], ballHeight, ballTimer);
 	}
 
 	private bool PerformJump(BaseAnimalBehaviour currentAnimal, BaseAnimalBehaviour otherAnimal, Direction direction, Vector3 land)
@@ -152,8 +152,8 @@ public class ToyVolleyBall : MonoBehaviour, ITouchable
 			side = -side;
 			jumpTimer = 0f;
 			isSwitched = false;
-			Direction direction2 = ((Direction.Left != direction) ? Direction.Left : Direction.Right);
-			PlayMidAirAnimations(otherAnimal, direction2);
+			Direction otherDirection = direction == Direction.Left ? Direction.Right : Direction.Left;
+			PlayMidAirAnimations(otherAnimal, otherDirection);
 			currentAnimal.PlayAnimation(Animations.Neutral, loop: true, direction);
 			currentAnimal.PlayAnimation(Animations.Idle, loop: true, direction);
 			return false;
@@ -168,8 +168,8 @@ public class ToyVolleyBall : MonoBehaviour, ITouchable
 			{
 				PlayMidAirAnimations(currentAnimal, direction);
 			}
-			Vector3 _land = new Vector3(land.x, land.y + 1f, ball.position.z);
-			ball.position = World.Parabola(_land, _land, jumpHeight, jumpTimer);
+			Vector3 ballLand = new Vector3(land.x, land.y + 1f, ball.position.z);
+			ball.position = World.Parabola(ballLand, ballLand, jumpHeight, jumpTimer);
 		}
 		// The ball is hit 0.08 s into each jump, only once per jump, and this reverses its flight.
 		if (jumpTimer >= 0.08f && !isSwitched)
@@ -177,7 +177,7 @@ public class ToyVolleyBall : MonoBehaviour, ITouchable
 			isSwitched = true;
 			ballSide = -ballSide;
 			ballTimer = 0f;
-			SoundController.instance.PlaySound(Sounds.BallHit, 2f, loop: true, base.transform.position.x);
+			SoundController.instance.PlaySound(Sounds.BallHit, 2f, loop: true, transform.position.x);
 			startVolleyBall = true;
 		}
 		return true;

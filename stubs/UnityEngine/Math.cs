@@ -316,6 +316,9 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = (float)Math.PI;
+        public const float Rad2Deg = 57.29578f;
+
         public static float Sin(float f)
         {
             return (float)Math.Sin(f);
