@@ -134,7 +134,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
         _animal.baseAnimList.TrackMovement.setTimeScale(2);
         _animal.SetState(AnimalState.InBed);
         animals[_animal.bedData.seat] = _animal;
-        _animal.bedSeat = (int)_animal.bedData.seat;
+        _animal.bedSeat = _animal.bedData.seat;
         _animal.sphereCollider.isTrigger = true;
         _animal.beginPos = _animal.transform.position;
         // beginPos is where the removal jump lands. Its z is clamped to -3..2 and y is recomputed

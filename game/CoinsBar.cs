@@ -126,10 +126,10 @@ public class CoinsBar : MonoBehaviour
             // The jumper and basketball targets drop the ad banner offset.
             endPoint = this.transform.position;
 
-            GameObject coin = GameObject.Instantiate(JumperControllerV2.instance.prefabFXCoin, pos, Quaternion.identity) as GameObject;
+            GameObject coin = GameObject.Instantiate(JumperControllerV2.instance.prefabFXCoin, pos, Quaternion.identity);
             coin.transform.SetParent(JumperControllerV2.instance.canvas.transform);
             coin.transform.localScale = new Vector3(1, 1, 1);
-            Coin info = (Coin)coin.GetComponent(typeof(Coin));
+            Coin info = coin.GetComponent<Coin>();
             info.amount = amount;
             info.origin = coin.transform.position;
             info.time = Time.time;
@@ -139,10 +139,10 @@ public class CoinsBar : MonoBehaviour
         else
         if (SequenceController.instance != null)
         {
-            GameObject coin = GameObject.Instantiate(SequenceController.instance.prefabCoin, screenPos, Quaternion.identity) as GameObject;
+            GameObject coin = GameObject.Instantiate(SequenceController.instance.prefabCoin, screenPos, Quaternion.identity);
             coin.transform.SetParent(SequenceController.instance.canvas.transform);
             coin.transform.localScale = new Vector3(1, 1, 1);
-            Coin info = (Coin)coin.GetComponent(typeof(Coin));
+            Coin info = coin.GetComponent<Coin>();
             info.amount = amount;
             info.origin = coin.transform.position;
             info.time = Time.time;
@@ -151,10 +151,10 @@ public class CoinsBar : MonoBehaviour
         }
         else if (World.instance != null)
         {
-            GameObject coin = GameObject.Instantiate(World.instance.prefabCoin, screenPos, Quaternion.identity) as GameObject;
+            GameObject coin = GameObject.Instantiate(World.instance.prefabCoin, screenPos, Quaternion.identity);
             coin.transform.SetParent(World.uiContainer.transform);
             coin.transform.localScale = new Vector3(1, 1, 1);
-            Coin info = (Coin)coin.GetComponent(typeof(Coin));
+            Coin info = coin.GetComponent<Coin>();
             info.amount = amount;
             info.origin = coin.transform.position;
             info.time = Time.time;
@@ -163,12 +163,12 @@ public class CoinsBar : MonoBehaviour
         if(BasketballGameController.instance != null)
         
         {
-            endPoint = new Vector3(0, 0, 0) + this.transform.position;
+            endPoint = this.transform.position;
             screenPos = pos;
-            GameObject coin = GameObject.Instantiate(BasketballGameController.instance.prefabCoin, screenPos, Quaternion.identity) as GameObject;
+            GameObject coin = GameObject.Instantiate(BasketballGameController.instance.prefabCoin, screenPos, Quaternion.identity);
             coin.transform.SetParent(BasketballGameController.instance.canvas.transform, true);
             coin.transform.localScale = new Vector3(1, 1, 1);
-            Coin info = (Coin)coin.GetComponent(typeof(Coin));
+            Coin info = coin.GetComponent<Coin>();
             info.amount = amount;
             info.origin = coin.transform.position;
             info.time = Time.time;
@@ -177,10 +177,10 @@ public class CoinsBar : MonoBehaviour
         if(PostcardController.instance != null)
         {
             screenPos = pos;
-            GameObject coin = GameObject.Instantiate(PostcardController.instance.prefabCoin, screenPos, Quaternion.identity) as GameObject;
+            GameObject coin = GameObject.Instantiate(PostcardController.instance.prefabCoin, screenPos, Quaternion.identity);
             coin.transform.SetParent(PostcardController.instance.canvas.transform);
             coin.transform.localScale = new Vector3(1, 1, 1);
-            Coin info = (Coin)coin.GetComponent(typeof(Coin));
+            Coin info = coin.GetComponent<Coin>();
             info.amount = amount;
             info.origin = coin.transform.position;
             info.time = Time.time;

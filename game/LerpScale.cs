@@ -34,7 +34,7 @@ public class LerpScale : MonoBehaviour
     {
         // The base comes from the authored scale. endScale adds scaleIncrease on every axis, so a
         // scale of 1 with 0.05 gives 1.05.
-        startScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
+        startScale = transform.localScale;
         endScale = new Vector3(startScale.x + scaleIncrease, startScale.y + scaleIncrease, startScale.z + scaleIncrease);
 
         // CustomScale replaces both ends and snaps to the custom start at once.
@@ -129,7 +129,7 @@ public class LerpScale : MonoBehaviour
     /// <summary>
     /// delayTimer is not reset here, so time already spent counts toward the new delay.
     /// </summary>
-    public void StartCustomlerp(Vector3 _start, Vector3 _end, float _delay)
+    public void StartCustomLerp(Vector3 _start, Vector3 _end, float _delay)
     {
         delayTime = _delay;
         startScale = _start;

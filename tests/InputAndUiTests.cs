@@ -157,7 +157,7 @@ public class InputAndUiTests : EngineTest
         Until(() => lerp.lerpState == LerpState.Neutral, 5f);
         Assert.True(new Vector3(2f, 2f, 1f) == lerp.transform.localScale);
         // Shrinking eases down to its end and ends too.
-        lerp.StartCustomlerp(lerp.transform.localScale, new Vector3(0.5f, 0.5f, 1f), 0f);
+        lerp.StartCustomLerp(lerp.transform.localScale, new Vector3(0.5f, 0.5f, 1f), 0f);
         Until(() => lerp.lerpState == LerpState.Neutral, 5f);
         Assert.True(new Vector3(0.5f, 0.5f, 1f) == lerp.transform.localScale);
     }

@@ -216,11 +216,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
         public T GetComponentInParent<T>()
         {
             return go.GetComponentInParent<T>();
