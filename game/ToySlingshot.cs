@@ -91,7 +91,7 @@ public class ToySlingshot : ToyBase
 	{
 		base.OnTouch(_touch);
 		// A drag starts only when an animal is seated and the camera is not being dragged.
-		if (!(animal == null || InputManager.instance.camMov.dragging))
+		if (animal != null && !InputManager.instance.camMov.dragging)
 		{
 			touch = _touch;
 			dragging = true;
