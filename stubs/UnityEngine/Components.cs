@@ -65,7 +65,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public float radius = 0.5f;
     }
 
     public class Collider2D : Behaviour
@@ -74,7 +73,6 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 offset;
         public Vector2 size = new Vector2(1f, 1f);
     }
 

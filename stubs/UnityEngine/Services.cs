@@ -249,9 +249,7 @@ namespace UnityEngine
                 Vector3 s = box.transform.lossyScale;
                 float hw = Math.Abs(box.size.x * s.x) / 2f;
                 float hh = Math.Abs(box.size.y * s.y) / 2f;
-                float cx = c.x + box.offset.x * s.x;
-                float cy = c.y + box.offset.y * s.y;
-                if (box.enabled && Math.Abs(point.x - cx) <= hw && Math.Abs(point.y - cy) <= hh && (best == null || c.z < best.transform.position.z))
+                if (box.enabled && Math.Abs(point.x - c.x) <= hw && Math.Abs(point.y - c.y) <= hh && (best == null || c.z < best.transform.position.z))
                 {
                     best = box;
                 }
